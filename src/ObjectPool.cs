@@ -1,0 +1,103 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Per-name pools of inactive clones, keyed by GameObject name, so pop and push must be given
+/// objects with the registered name.
+/// </summary>
+public class ObjectPool
+{
+    private static ObjectPool _sharedPool = null;
+    private Hashtable _pool;
+
+    public	static	ObjectPool sharedPool ()	//	 singleton
+    {
+        if (_sharedPool == null) {
+            _sharedPool = new ObjectPool ();
+        }
+        return _sharedPool;
+    }
+
+    public void purge()
+    {
+        if (_pool != null)
+        {
+            _pool.Clear();
+            _pool = null;
+        }
+    }
+
+    /// <summary>
+    /// Creates count inactive clones under the prototype's name and appends them to that name's
+    /// list; repeated calls add more.
+    /// </summary>
+    public string registrateInstance (GameObject instance, int count = 1)
+    {
+        if (_pool == null) {
+            _pool = new Hashtable ();
+        }
+
+        string name = instance.name;
+
+        ArrayList temp = null;
+        if (!_pool.ContainsKey (name)) {
+            temp = new ArrayList ();
+            _pool.Add (name, temp);
+        } else {
+            temp = (ArrayList)_pool [name];
+        }
+
+        while (count > 0) {
+            count--;
+
+            GameObject tempInstance = (GameObject)Object.Instantiate (instance);
+            tempInstance.name = name;
+            tempInstance.active = false;
+            temp.Add (tempInstance);
+        }
+
+        return name;
+    }
+
+    /// <summary>
+    /// Returns null when the pool is purged, the name is unknown or its list is empty; callers must
+    /// handle that.
+    /// </summary>
+    public GameObject pop (GameObject instance)
+    {
+        string name = instance.name;
+        GameObject g = null;
+
+        if (_pool != null) {
+            if (_pool.ContainsKey (name)) {
+                ArrayList temp = (ArrayList)_pool [name];
+                if (temp.Count > 0) {
+                    g = (GameObject)temp [0];
+                    g.gameObject.SetActiveRecursively (true);
+                    temp.Remove (g);
+                }
+            }
+        }
+
+        return g;
+    }
+
+    /// <summary>
+    /// Returned objects are put at the front, so the next pop reuses them first. A "hack" tag is
+    /// not pooled but retagged "Stone".
+    /// </summary>
+    public void push (GameObject instance)
+    {
+        string name = instance.name;
+        if (_pool != null) {
+            instance.SetActiveRecursively (false);
+            if (instance.tag != "hack") {
+                // Pushing a name never registered gives a null list and throws here.
+                ArrayList temp = (ArrayList)_pool [name];
+                temp.Insert (0, instance);
+            } else {
+                instance.tag = "Stone";
+            }
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using UnityEngine;
+
+/// <summary>
+/// Scales from startScale up to maxScale, back down to normalScale, then pauses itself; fadeout
+/// shrinks to zero.
+/// </summary>
+public class PoppedUp : Pausable {
+
+	private enum PoppedUpState {
+		FadeInBeforePeak = 0,
+		FadeInAfterPeak,
+		Normal,
+		FadeOut
+	};
+
+	public float popTime = 1.0f;
+	public float startScale = 0.3f;
+	public float maxScale = 1.2f;
+	public float maxPeakPercentage = 0.8f;
+	public float normalScale = 1.0f;
+
+	private float _peakMul;
+	private float _maxPeakPlace = 1.0f;
+	private float _invertMaxPeakPercentage;
+	private float _currentTime = 0.0f;
+
+	private PoppedUpState _currentState = PoppedUpState.FadeInBeforePeak;
+
+	// Use this for initialization
+	void Start () {
+		restart();
+	}
+
+	public void restart() {
+		_currentTime = 0.0f;
+		// The lerp factor is time/popTime but the phase ends at popTime*maxPeakPercentage, so the
+		// peak reached is below maxScale before snapping to it.
+		_peakMul = 1.0f/popTime;
+		_maxPeakPlace = popTime * maxPeakPercentage;
+		// Length of the after-peak phase, e.g. popTime 1 and 0.8 gives 0.2 seconds; fadeout reuses
+		// it.
+		_invertMaxPeakPercentage = popTime - _maxPeakPlace;
+		_currentState = PoppedUpState.FadeInBeforePeak;
+		transform.localScale = new Vector3(startScale , startScale, 1.0f);
+	}
+
+	public void fadeout() {
+		_currentTime = 0.0f;
+		_currentState = PoppedUpState.FadeOut;
+	}
+
+	// Update is called once per frame
+	void Update () {
+		if (isPaused()) return;
+
+
+		float curScale = normalScale;
+		_currentTime += Time.deltaTime;
+		switch (_currentState) {
+		case PoppedUpState.FadeInBeforePeak:
+			if (_currentTime < _maxPeakPlace) {
+				curScale = Mathf.Lerp(startScale, maxScale, _currentTime* _peakMul);
+			} else {
+				_currentState = _currentState + 1;
+				curScale = maxScale;
+				_currentTime = 0.0f;
+			}
+			break;
+		case PoppedUpState.FadeInAfterPeak:
+			if (_currentTime < _invertMaxPeakPercentage) {
+				curScale = Mathf.Lerp(maxScale, normalScale, (_currentTime * (1.0f)/_invertMaxPeakPercentage));
+			} else {
+				_currentState = _currentState + 1;
+			}
+			break;
+		case PoppedUpState.Normal:
+			// In the Normal state it pauses itself, so restart alone does not resume; unpause is
+			// needed.
+			pause();
+			break;
+		case PoppedUpState.FadeOut:
+			if (_currentTime < _invertMaxPeakPercentage) {
+				curScale = Mathf.Lerp(maxScale, 0.0f, (_currentTime * (1.0f)/_invertMaxPeakPercentage));
+			} else {
+				// After fadeout the state moves past the enum, no case matches, and scale stays at
+				// normalScale.
+				_currentState = _currentState + 1;
+			}
+			break;
+		
+		};
+
+		transform.localScale = new Vector3(curScale , curScale, 1.0f);
+	}
+}
