@@ -171,7 +171,7 @@ public class Game : SceneBase
 		_scoreAnimationRun = false;
 		coinsAnimation.gameObject.active 	= false;
 		scoreNextButton.gameObject.active 	= true;
-		updateScores();
+		if(_levelState == _LevelState.Success) updateScores();
 	}
 	
 	private static Color _tintColorBegin 	= new Color(1,1,1,1);	
@@ -1366,15 +1366,14 @@ public class Game : SceneBase
 		}
 		// The coin bank only gains the surplus above the level's requirement. Example: cc = 40, 25
 		// coins collected, 20 required stores 45. This method runs both in endGame and again in
-		// stopScoreAnimation, so cc is re-read at the end to keep the second call from adding the
-		// surplus twice.
+		// stopScoreAnimation; cc keeps the bank read in endGame, so the second call stores the same
+		// sum and the surplus is banked once.
 		PlayerPrefs.SetInt("userCollectedCoins", 	cc + _coins - requiredCoinsToWin);
 		
 		if(bc < _bonusCoins ){
 			PlayerPrefs.SetInt("level" + levelNumber + "CollectedBonusCoins", _bonusCoins);
 		}
 		GameConfig.updateBestScoreForLevel(levelNumber, _score);
-		cc = PlayerPrefs.GetInt("userCollectedCoins", 0);
 		bc = GameConfig.collectedBonusCoinsForLevel(levelNumber);
 	}
 	

@@ -40,7 +40,7 @@ public class LandBuilder : MonoBehaviour
         _width = (int)width;
     }
 
-    public float yFromCurrentMeshForOffset(float offset, float r)
+    public float yFromCurrentMeshForOffset(float offset, float r = 0)
     {
         // Example: curr at x 5 and offset 2 give a = 4, so vertex 4. With width 10, a = 12.5 gives
         // vertex 12 - 10 = 2 in the next mesh.

@@ -274,11 +274,14 @@ public class Main : MonoBehaviour
 
         switch (Application.platform) {
             case RuntimePlatform.IPhonePlayer:
+                prepareTexturesForIDevice ();
                 break;
             case RuntimePlatform.Android:
                 QualitySettings.anisotropicFiltering = AnisotropicFiltering.Disable;
+                prepareTexturesForAndroid ();
                 break;
             default:
+                prepareTexturesForOther ();
                 break;
         }
     }

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class Serverable : MonoBehaviour {
+	public string serverAddress = "192.168.1.51";
 	// Use this for initialization
 	void Start () {
 	    Resolution res = Screen.currentResolution;
@@ -27,7 +28,7 @@ public class Serverable : MonoBehaviour {
     void ConnectToServer()
     {
         Debug.Log("Just test2");
-        var x = Network.Connect("192.168.1.51", 25000);
+        var x = Network.Connect(serverAddress, 25000);
         if(x == NetworkConnectionError.NoError)
         {
             Debug.Log("Connection success!");

@@ -1,0 +1,9 @@
+namespace LitJson
+{
+    /// <summary>
+    /// Named by the ExporterFunc delegates only; nothing writes JSON.
+    /// </summary>
+    public class JsonWriter
+    {
+    }
+}

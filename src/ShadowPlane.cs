@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component that FlowButtonZone requires; it has no members.
+/// </summary>
+public class ShadowPlane : MonoBehaviour {
+}
