@@ -32,6 +32,11 @@ public static class Scenes
 			CustomFont font = t.GetComponent<CustomFont>();
 			if (font != null && !string.IsNullOrWhiteSpace(font.text)) lines.Add(t.gameObject.name + ": " + font.text);
 			if (t.GetComponent<Button>() != null || t.GetComponent<Clickable>() != null) buttons.Add(t.gameObject.name);
+			LevelMenuButton level = t.GetComponent<LevelMenuButton>();
+			if (level != null) {
+				int coins = (level.coin1.active ? 1 : 0) + (level.coin2.active ? 1 : 0) + (level.coin3.active ? 1 : 0);
+				lines.Add("level " + (buttons.FindAll(b => b == t.gameObject.name).Count) + (level.lockImage.active ? " locked" : " open, coins " + coins));
+			}
 		}
 		lines.Add("buttons: " + string.Join(", ", buttons));
 		return lines;
@@ -140,36 +145,40 @@ public static class Scenes
 		youtube = button("youtubeButton", null, 450, -170, 2000, scene, "shareYoutube").gameObject;
 	}
 
+	// The menu's camera maps world units to screen pixels (as FlowButtonZone's hit test takes them).
 	static void menu()
 	{
-		GameObject cam = camera(0, 0);
+		GameObject cam = camera(512, 384);
+		cam.transform.position = new Vector3(512, 384, -3000);
+		cam.transform.rotation = Quaternion.identity;
 		Menu m = cam.AddComponent<Menu>();
 		m.audioSource = cam.AddComponent<AudioSource>();
-		share(m, "openShareMenu", out m.shareButton, out m.twitterShareButton, out m.youtubeShareButton);
-		m.configButton = button("configButton", null, -450, -330, 2000, m, "openConfigMenu").gameObject;
-		m.soundButton = button("soundButton", null, -450, -250, 2000, m, "turnSound").gameObject;
-		m.musicButton = button("musicButton", null, -450, -170, 2000, m, "turnMusic").gameObject;
-		m.centralButtonGroup = obj("centralButtonGroup", null, 0, 0, 1900);
+		m.shareButton = button("shareButton", null, 62, 38, 0, m, "openShareMenu").gameObject;
+		m.twitterShareButton = button("twitterButton", null, 62, 118, 0, m, "shareTwitter").gameObject;
+		m.youtubeShareButton = button("youtubeButton", null, 62, 198, 0, m, "shareYoutube").gameObject;
+		m.configButton = button("configButton", null, 962, 38, 0, m, "openConfigMenu").gameObject;
+		m.soundButton = button("soundButton", null, 962, 118, 0, m, "turnSound").gameObject;
+		m.musicButton = button("musicButton", null, 962, 198, 0, m, "turnMusic").gameObject;
+		m.centralButtonGroup = obj("centralButtonGroup", null, 512, 384, 0);
 		m.centralButtonGroup.AddComponent<Scalable>();
 		button("playButton", m.centralButtonGroup, 0, 100, 0, m, "loadLevel");
 		button("levelsButton", m.centralButtonGroup, 0, 20, 0, m, "loadLevelMenu");
 		button("statsButton", m.centralButtonGroup, 0, -60, 0, m, "openStats");
 		button("helpButton", m.centralButtonGroup, 0, -140, 0, m, "openFriends");
-		m.scoreInfo = obj("scoreInfo", null, 0, 0, 1900);
+		m.scoreInfo = obj("scoreInfo", null, 512, 384, 0);
 		m.scoreLine = sprite("scoreLine", m.scoreInfo, 0, 0, 0, 600, 40).AddComponent<TiledTextureMover>();
 		m.scoreInfo.SetActiveRecursively(false);
-		button("scoreButton", null, 0, -330, 2000, m, "switchScore");
-		GameObject policy = sprite("policyButton", null, -300, -330, 2000, 100, 60);
+		button("scoreButton", null, 512, 38, 0, m, "switchScore");
+		GameObject policy = sprite("policyButton", null, 812, 54, 0, 100, 60);
 		box(policy, 100, 60, 10);
 		FlowButtonZone zone = policy.AddComponent<FlowButtonZone>();
 		zone.setTarget(m, "openPolicy");
-		zone.xUVPosition = -5.56f;
-		zone.yUVPosition = -0.92f;
+		zone.yUVPosition = 1;
 		zone.xUVSize = 1;
 		zone.yUVSize = 0.5f;
 		zone.texXSize = 200;
 		zone.texYSize = 100;
-		GameObject logo = sprite("logo", null, 0, 280, 1800, 600, 150);
+		GameObject logo = sprite("logo", null, 512, 664, 10, 600, 150);
 		Scalable s = logo.AddComponent<Scalable>();
 		s.offsetMethod = Scalable._OffsetMethod.Top;
 		s.offsetValue = 20;

@@ -278,7 +278,12 @@ namespace UnityEngine
 		internal static Object[] find(Type type, bool includeInactive)
 		{
 			List<Object> found = new List<Object>();
-			foreach (Object o in all.ToArray()) {
+			List<Object> pool = all;
+			if (!includeInactive && typeof(Component).IsAssignableFrom(type)) {
+				pool = new List<Object>();
+				foreach (GameObject go in scene) pool.AddRange(go.components);
+			}
+			foreach (Object o in pool.ToArray()) {
 				if (o._destroyed || !type.IsInstanceOfType(o)) continue;
 				Component c = o as Component;
 				GameObject go = c != null ? c._gameObject : o as GameObject;
@@ -339,7 +344,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType) {
 				bool engine = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsNotSerialized || f.IsInitOnly || (!engine && (!f.IsPublic || !serializable(f.FieldType)))) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || (!engine && (!f.IsPublic || !serializable(f.FieldType)))) continue;
 					f.SetValue(dst, remap(f.GetValue(src), map));
 				}
 			}
@@ -355,7 +360,7 @@ namespace UnityEngine
 			if (srcGo == null && srcComponent == null) {
 				Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
 				foreach (FieldInfo f in original.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsNotSerialized && !f.IsInitOnly) f.SetValue(copy, remap(f.GetValue(original), new Dictionary<Object, Object>()));
+					if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly) f.SetValue(copy, remap(f.GetValue(original), new Dictionary<Object, Object>()));
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
