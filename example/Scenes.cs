@@ -93,7 +93,7 @@ public static class Scenes
 		GameObject go = obj(name, parent, x, y, z);
 		go.AddComponent<Renderer>();
 		CustomFont f = go.AddComponent<CustomFont>();
-		f.spriteManager = go.AddComponent<LinkedSpriteManager>();
+		f.spriteManager = go.AddComponent<SpriteManager>();
 		f.fontConfig = (TextAsset)Resources.Load("Fonts/font");
 		f.fontMaterial = material("font");
 		f.autoBakingString = text;
@@ -104,6 +104,7 @@ public static class Scenes
 	{
 		GameObject go = obj(name, parent, x, y, z);
 		go.AddComponent<Renderer>().material = material(name);
+		go.AddComponent<LinkedSpriteManager>();
 		Animateble a = go.AddComponent<Animateble>();
 		a.manager = go.GetComponent<SpriteManager>();
 		a.manager.sizeX = a.manager.sizeY = size;
@@ -388,7 +389,12 @@ public static class Scenes
 			go.AddComponent<Splash>();
 			return go;
 		});
-		GameObject stone = Host.Asset(() => drop("stone", SinusoidalDrop._DropType.Stone, 60, splash));
+		GameObject stoneSplash = Host.Asset(() => {
+			GameObject go = label("stoneSplash", null, 0, 0, 0, null).gameObject;
+			go.AddComponent<DestroyByTimer>().timeToDestroy = 1;
+			return go;
+		});
+		GameObject stone = Host.Asset(() => drop("stone", SinusoidalDrop._DropType.Stone, 60, stoneSplash));
 		g.stoneGenerators = new SinusoidalScenariobasedFactory[9];
 		for (int n = 0; n < 9; n++) {
 			g.stoneGenerators[n] = generator<SinusoidalScenariobasedFactory>("stoneGenerator" + n, stone, 0, 4);

@@ -19,8 +19,12 @@ static class Play
 		}
 		UnityEngine.Random.InitState(1);
 		Host.log.Clear();
-		Host.Load(name);
+		// A running scene loads the next as the game does (SceneBase.loadScene), the first through the host.
+		SceneBase[] running = (SceneBase[])UnityEngine.Object.FindObjectsOfType(typeof(SceneBase));
+		if (running.Length > 0) running[0].loadScene(name);
+		else Host.Load(name);
 		Host.Frame();
+		if (running.Length > 0) Host.Frame();
 	}
 
 	// Level n (1..9) as the level menu opens it.
