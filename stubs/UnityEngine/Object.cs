@@ -16,7 +16,11 @@ namespace UnityEngine
 
 		public Object() { Engine.all.Add(this); }
 
-		public string name { get { return _name; } set { _name = value; } }
+		// A component's name is its object's, as in Unity.
+		public string name {
+			get { Component c = this as Component; return c != null && c._gameObject != null ? c._gameObject.name : _name; }
+			set { Component c = this as Component; if (c != null && c._gameObject != null) c._gameObject.name = value; else _name = value; }
+		}
 
 		public int GetInstanceID() { return _id; }
 
