@@ -10,11 +10,10 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal object waitFor;
 		internal float resumeAt;
 		internal int frame;
-		internal bool done;
 	}
 
 	static class Engine
@@ -102,8 +101,7 @@ namespace UnityEngine
 
 		internal static Coroutine startRoutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = owner };
-			co.stack.Push(routine);
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			owner._routines.Add(co);
 			resume(co);
 			return co;
@@ -111,27 +109,17 @@ namespace UnityEngine
 
 		static void resume(Coroutine co)
 		{
-			co.waitFor = null;
-			while (co.stack.Count > 0) {
-				IEnumerator top = co.stack.Peek();
-				bool more;
-				try {
-					more = top.MoveNext();
-				} catch (Exception e) {
-					report(e);
-					more = false;
-					co.stack.Clear();
-				}
-				if (!more) { if (co.stack.Count > 0) co.stack.Pop(); continue; }
-				object y = top.Current;
-				if (y is IEnumerator) { co.stack.Push((IEnumerator)y); continue; }
-				co.waitFor = y;
-				co.frame = Time.frameCount;
-				if (y is WaitForSeconds) co.resumeAt = Time.time + ((WaitForSeconds)y).seconds;
-				return;
+			bool more;
+			try {
+				more = co.routine.MoveNext();
+			} catch (Exception e) {
+				report(e);
+				more = false;
 			}
-			co.done = true;
-			co.owner._routines.Remove(co);
+			if (!more) { co.owner._routines.Remove(co); return; }
+			co.waitFor = co.routine.Current;
+			co.frame = Time.frameCount;
+			if (co.waitFor is WaitForSeconds) co.resumeAt = Time.time + ((WaitForSeconds)co.waitFor).seconds;
 		}
 
 		static bool ready(Coroutine co, bool endOfFrame)
@@ -141,7 +129,6 @@ namespace UnityEngine
 			if (endOfFrame) return false;
 			if (y is WaitForSeconds) return Time.time >= co.resumeAt;
 			if (y is AsyncOperation) return ((AsyncOperation)y).isDone;
-			if (y is Coroutine) return ((Coroutine)y).done;
 			return co.frame < Time.frameCount;
 		}
 
@@ -185,7 +172,6 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time._deltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
 			Time._time += Time._deltaTime;
-			Time.realtimeSinceStartup += dt;
 			Input.beginFrame();
 			runStarts();
 			Time._inFixed = true;

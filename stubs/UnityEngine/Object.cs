@@ -58,8 +58,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -72,7 +70,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public bool active {
 			get { return _active; }
@@ -137,14 +134,12 @@ namespace UnityEngine
 		public Transform transform { get { return _gameObject.transform; } }
 		public Renderer renderer { get { return _gameObject.renderer; } }
 		public Collider collider { get { return _gameObject.collider; } }
-		public Camera camera { get { return _gameObject.camera; } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
 		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 
 		public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return _gameObject.GetComponentInChildren<T>(); }
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -166,15 +161,10 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.startRoutine(this, routine); }
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = Engine.method(GetType(), methodName, value != null ? 1 : 0);
-			return StartCoroutine((IEnumerator)m.Invoke(this, value != null ? new object[] { value } : null));
+			return StartCoroutine((IEnumerator)Engine.method(GetType(), methodName, 0).Invoke(this, null));
 		}
-
-		public void StopAllCoroutines() { _routines.Clear(); }
 
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { target = this, name = methodName, time = Time.time + time }); }
 	}

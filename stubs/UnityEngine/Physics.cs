@@ -32,13 +32,11 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider;
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 		public Transform transform { get { return collider.transform; } }
 	}
@@ -48,13 +46,7 @@ namespace UnityEngine
 		static readonly HashSet<int> _ignored = new HashSet<int>();
 		static readonly HashSet<long> _touching = new HashSet<long>();
 
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
-
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-		{
-			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
-			if (ignore) _ignored.Add(key); else _ignored.Remove(key);
-		}
+		public static void IgnoreLayerCollision(int layer1, int layer2) { _ignored.Add(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2)); }
 
 		static List<Collider> colliders()
 		{
@@ -63,16 +55,14 @@ namespace UnityEngine
 			return list;
 		}
 
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity); }
-
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance)
+		public static bool Raycast(Ray ray, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
 			bool found = false;
 			foreach (Collider c in colliders()) {
 				Vector3 min, max;
 				if (!c.bounds(out min, out max)) continue;
-				float near = 0, far = distance;
+				float near = 0, far = float.PositiveInfinity;
 				for (int i = 0; i < 3 && near <= far; i++) {
 					if (Math.Abs(ray.direction[i]) < 1e-6f) {
 						if (ray.origin[i] < min[i] || ray.origin[i] > max[i]) near = far + 1;
@@ -84,7 +74,7 @@ namespace UnityEngine
 				}
 				if (near <= far && (!found || near < hit.distance)) {
 					found = true;
-					hit = new RaycastHit { collider = c, distance = near, point = ray.GetPoint(near) };
+					hit = new RaycastHit { collider = c, distance = near };
 				}
 			}
 			return found;

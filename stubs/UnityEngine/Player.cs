@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static float timeScale = 1.0f;
 		public static float fixedDeltaTime = 0.02f;
 		public static float maximumDeltaTime = 0.3333333f;
-		public static float realtimeSinceStartup;
 		public static int frameCount;
 		public static float time { get { return _inFixed ? _fixedTime : _time; } }
 		public static float deltaTime { get { return _inFixed ? fixedDeltaTime : _deltaTime; } }
@@ -22,7 +21,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -54,10 +52,10 @@ namespace UnityEngine
 		internal static void beginFrame()
 		{
 			List<Touch> list = new List<Touch>();
-			foreach (Vector2 p in taps) list.Add(new Touch { fingerId = list.Count, position = p, phase = TouchPhase.Began });
+			foreach (Vector2 p in taps) list.Add(new Touch { position = p, phase = TouchPhase.Began });
 			taps.Clear();
 			if (holdPosition.HasValue) {
-				list.Add(new Touch { fingerId = list.Count, position = holdPosition.Value, phase = _holdBegan ? TouchPhase.Stationary : TouchPhase.Began });
+				list.Add(new Touch { position = holdPosition.Value, phase = _holdBegan ? TouchPhase.Stationary : TouchPhase.Began });
 				_holdBegan = true;
 			}
 			_touches = list.ToArray();
@@ -135,9 +133,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
 		public static int GetInt(string key, int defaultValue) { object v; return _values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static void SetInt(string key, int value) { _values[key] = value; }
-		public static bool HasKey(string key) { return _values.ContainsKey(key); }
 		public static void DeleteAll() { _values.Clear(); }
 	}
 
@@ -153,7 +149,6 @@ namespace UnityEngine
 	{
 		public int width;
 		public int height;
-		public int refreshRate;
 	}
 
 	public static class Screen
@@ -161,7 +156,7 @@ namespace UnityEngine
 		public static int width { get; internal set; } = 1024;
 		public static int height { get; internal set; } = 768;
 		public static float sleepTimeout;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 	}
 
 	public enum AnisotropicFiltering { Disable, Enable, ForceEnable }

@@ -124,7 +124,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000;
@@ -173,7 +172,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1;
 		[NonSerialized] bool _playing;
 
 		public bool isPlaying { get { return _playing; } }

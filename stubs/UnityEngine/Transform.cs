@@ -12,9 +12,7 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
-		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public int childCount { get { return children.Count; } }
 
 		public Vector3 lossyScale {
 			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
@@ -86,7 +84,5 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public Transform GetChild(int index) { return children[index]; }
 	}
 }
