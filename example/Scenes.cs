@@ -179,6 +179,9 @@ public static class Scenes
 		zone.yUVSize = 0.5f;
 		zone.texXSize = 200;
 		zone.texYSize = 100;
+		TimerbasedFactory clouds = obj("cloudFactory", null, -100, 600, 50).AddComponent<TimerbasedFactory>();
+		clouds.template = Host.Asset(cloud);
+		clouds.sizeOfObjectPool = 4;
 		GameObject logo = sprite("logo", null, 512, 664, 10, 600, 150);
 		Scalable s = logo.AddComponent<Scalable>();
 		s.offsetMethod = Scalable._OffsetMethod.Top;
@@ -296,6 +299,14 @@ public static class Scenes
 		go.layer = 8;
 		go.AddComponent<Kaboomed>();
 		box(go, size, size, 10);
+		return go;
+	}
+
+	static GameObject cloud()
+	{
+		GameObject go = scenery("cloud", 200);
+		mapped(go, "TextureMaps/clouds");
+		go.AddComponent<FlyingObject>();
 		return go;
 	}
 
@@ -430,12 +441,7 @@ public static class Scenes
 			return go;
 		});
 		g.birdsGenerator = generator<SinusoidalScenariobasedFactory>("birdsGenerator", g.bird, 380, 4);
-		g.cloudGenerator = generator<SinusoidalScenariobasedFactory>("cloudGenerator", Host.Asset(() => {
-			GameObject go = scenery("cloud", 200);
-			mapped(go, "TextureMaps/clouds");
-			go.AddComponent<FlyingObject>();
-			return go;
-		}), 440, 4);
+		g.cloudGenerator = generator<SinusoidalScenariobasedFactory>("cloudGenerator", Host.Asset(cloud), 440, 4);
 		g.grassGenerator = generator<SinusoidalScenariobasedFactory>("grassGenerator", Host.Asset(() => {
 			GameObject go = scenery("grass", 100);
 			mapped(go, "Sets/Set1/grass");

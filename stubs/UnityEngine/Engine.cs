@@ -136,7 +136,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in behaviours())
 				foreach (Coroutine co in mb._routines.ToArray())
-					if (mb._gameObject._active && !mb._destroyed && ready(co, endOfFrame)) resume(co);
+					if (mb._gameObject._active && !mb._destroyed && mb._routines.Contains(co) && ready(co, endOfFrame)) resume(co);
 		}
 
 		static List<MonoBehaviour> behaviours()

@@ -327,6 +327,23 @@ public class MenuTests
 		Assert.Equal(raysAt, rays.transform.rotation.eulerAngles.z);
 	}
 
+	// The menu's TimerbasedFactory: a cloud at most every 5 s, from its pool, drifting right.
+	[Fact]
+	public void Menu_clouds_come_on_a_timer()
+	{
+		Play.scene("Menu");
+		Host.Run(4.8f);
+		Assert.Null(Play.find("cloud"));
+		Host.Run(30);
+		int clouds = 0;
+		while (Play.find("cloud", clouds + 1) != null) clouds++;
+		Assert.InRange(clouds, 1, 4);
+		Transform cloud = Play.find("cloud").transform;
+		float x = cloud.position.x;
+		Host.Run(1);
+		Assert.True(cloud.position.x > x);
+	}
+
 	[Fact]
 	public void A_user_session_wins_level_1_and_the_level_menu_then_opens_level_2()
 	{

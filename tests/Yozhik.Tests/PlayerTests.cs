@@ -105,6 +105,7 @@ public class PlayerTests
 		Assert.NotNull(Play.find("rocket"));
 		Assert.NotNull(Play.find("stoneSplash"));
 		Host.Run(1);
+		Assert.Null(Play.find("stoneSplash"));
 		Assert.Null(Play.find("rocket"));
 		Assert.NotNull(Play.find("shadow"));
 		onGround();
@@ -299,5 +300,19 @@ public class PlayerTests
 		effect.changeStateByType(3);
 		Host.Frame();
 		Assert.Equal("288,96,96,96,50,50", region(effect.relatedGameObject));
+	}
+
+	// Utils.drawPoly draws each edge of a land polygon and closes it back to the first point.
+	[Fact]
+	public void polygonIsDrawnAsAClosedOutline()
+	{
+		Polygon p = new Polygon();
+		p.Points.Add(new Vector(0, 0));
+		p.Points.Add(new Vector(10, 0));
+		p.Points.Add(new Vector(10, 5));
+		Host.log.Clear();
+		Utils.drawPoly(p);
+		Assert.Equal(new[] { "DrawLine (0.0, 0.0, 0.0) (10.0, 0.0, 0.0)", "DrawLine (10.0, 0.0, 0.0) (10.0, 5.0, 0.0)", "DrawLine (0.0, 0.0, 0.0) (10.0, 5.0, 0.0)" },
+			Host.log.ConvertAll(l => l.Substring(0, l.IndexOf(" RGBA"))));
 	}
 }
