@@ -1,5 +1,5 @@
-// Host-facing members that Unity has no name for (not a Unity API): the example program and the tests
-// register scene builders and prefabs, load a scene, step frames, give input and set the device here.
+// Part of the stand-in for the Unity engine (not Unity): host-facing members that Unity has no name for.
+// The example program and the tests register scene builders and prefabs, load a scene, step frames, give input and set the device here.
 using System;
 using System.Collections.Generic;
 
