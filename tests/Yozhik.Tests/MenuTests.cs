@@ -142,9 +142,7 @@ public class MenuTests
 			// The logo keeps its offset from the top, scaled too.
 			Assert.Equal(logoY + 20 * 1.25f, Play.find("logo").transform.position.y, 3);
 		} finally {
-			Host.Device(1024, 768, RuntimePlatform.LinuxPlayer, iPhoneGeneration.Unknown, 0);
-			GameConfig.resize(1);
-			QualitySettings.masterTextureLimit = 0;
+			Play.freshDevice();
 		}
 	}
 

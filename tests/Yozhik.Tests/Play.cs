@@ -41,6 +41,14 @@ static class Play
 		while (find("nextTaskButton") != null) tap("nextTaskButton");
 	}
 
+	// A fresh player's device: this machine's screen and platform, size multiplier 1, full-size textures.
+	public static void freshDevice()
+	{
+		Host.Device(1024, 768, RuntimePlatform.LinuxPlayer, iPhoneGeneration.Unknown, 0);
+		GameConfig.resize(1);
+		QualitySettings.masterTextureLimit = 0;
+	}
+
 	public static GameObject find(string name, int n = 1) { return Scenes.find(name, n); }
 
 	public static void tap(string name, int n = 1)

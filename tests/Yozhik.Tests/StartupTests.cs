@@ -32,8 +32,7 @@ public class StartupTests
 	// ever raises the size multiplier, so the multiplier and texture limit start from their defaults.
 	static void device(int w, int h, RuntimePlatform platform, iPhoneGeneration generation, int dpi, int limit, float size, FilterMode filter)
 	{
-		GameConfig.resize(1);
-		QualitySettings.masterTextureLimit = 0;
+		Play.freshDevice();
 		// Loaded art imported as Point: scene art is Bilinear already, so only this shows whether Start set it.
 		Texture2D art = new Texture2D(64, 64);
 		art.filterMode = FilterMode.Point;
@@ -54,9 +53,7 @@ public class StartupTests
 			device(1280, 800, RuntimePlatform.Android, iPhoneGeneration.Unknown, 160, 0, 1, FilterMode.Point);
 			device(1024, 768, RuntimePlatform.LinuxPlayer, iPhoneGeneration.Unknown, 0, 0, 1, FilterMode.Bilinear);
 		} finally {
-			Host.Device(1024, 768, RuntimePlatform.LinuxPlayer, iPhoneGeneration.Unknown, 0);
-			GameConfig.resize(1);
-			QualitySettings.masterTextureLimit = 0;
+			Play.freshDevice();
 		}
 	}
 
