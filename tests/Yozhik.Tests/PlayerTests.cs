@@ -97,15 +97,21 @@ public class PlayerTests
 		Assert.Null(Play.find("shadow"));
 		Assert.Equal("0 x", Play.text("rocketLabel"));
 		Assert.True(plays("smoke", 2, 6, 4, 2));
-		drop(Game.sharedGame().stoneGenerators[0], -140, 150, 100);
+		drop(Game.sharedGame().stoneGenerators[0], -140, 360, 100);
 		Host.Run(0.6f);
 		Assert.True(yezhi.position.y > ground(yezhi.position.x) + 300);
 		Assert.True(plays("smoke", 0, 2, 4, 2));
-		Host.Run(1.3f);
+		// The smash's pop text shows when the stone is hit and goes a second later (DestroyByTimer).
+		float popAt = -1, end = Time.time + 1.3f;
+		while (Time.time < end - 0.01f) {
+			Host.Frame();
+			if (popAt < 0 && Play.find("stoneSplash") != null) popAt = Time.time;
+		}
 		Assert.NotNull(Play.find("rocket"));
-		Assert.NotNull(Play.find("stoneSplash"));
-		Host.Run(1);
+		Assert.True(popAt >= 0);
+		Host.Run(popAt + 1.2f - Time.time);
 		Assert.Null(Play.find("stoneSplash"));
+		Host.Run(end + 1 - Time.time);
 		Assert.Null(Play.find("rocket"));
 		Assert.NotNull(Play.find("shadow"));
 		onGround();
