@@ -37,6 +37,13 @@ public static class Scenes
 				int coins = (level.coin1.active ? 1 : 0) + (level.coin2.active ? 1 : 0) + (level.coin3.active ? 1 : 0);
 				lines.Add("level " + (buttons.FindAll(b => b == t.gameObject.name).Count) + (level.lockImage.active ? " locked" : " open, coins " + coins));
 			}
+			Menu menu = t.GetComponent<Menu>();
+			if (menu != null)
+				lines.Add("sound " + (GameConfig.soundIsOn() ? "on" : "off") + ", music " + (GameConfig.musicIsOn() ? "on" : "off") + (menu.audioSource.isPlaying ? " (playing)" : " (stopped)"));
+		}
+		if (Yezhi.main != null) {
+			Vector3 p = Yezhi.main.transform.position;
+			lines.Add("hedgehog x " + Mathf.RoundToInt(p.x) + " y " + Mathf.RoundToInt(p.y) + (Yezhi.main.isFly() ? ", in the air" : ", on the ground") + (Yezhi.main.hasAHelmet() ? ", helmet" : ", no helmet"));
 		}
 		lines.Add("buttons: " + string.Join(", ", buttons));
 		return lines;
