@@ -12,7 +12,7 @@ public class MenuTests
 	static Texture shownTexture(string name) { return Play.find(name).renderer.material.mainTexture; }
 
 	[Fact]
-	public void Menu_opens_and_closes_share_config_and_score_views_and_toggles_sound_and_music()
+	public void menuOpensAndClosesShareConfigAndScoreViewsAndTogglesSoundAndMusic()
 	{
 		Play.scene("Menu");
 		Assert.False(shown("twitterButton") || shown("soundButton") || shown("scoreLine"));
@@ -59,7 +59,7 @@ public class MenuTests
 	[InlineData("levelsButton", "LevelMenuScene")]
 	[InlineData("statsButton", "StatsScene")]
 	[InlineData("helpButton", "HelpScene")]
-	public void Menu_buttons_load_their_scenes(string button, string loaded)
+	public void menuButtonsLoadTheirScenes(string button, string loaded)
 	{
 		Play.scene("Menu");
 		Play.tap(button);
@@ -67,7 +67,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Scenes_show_the_loader_while_starting_clear_memory_on_leaving_and_load_once_for_two_taps()
+	public void scenesShowTheLoaderWhileStartingClearMemoryOnLeavingAndLoadOnceForTwoTaps()
 	{
 		Play.scene("StatsScene");
 		Assert.Equal(2200f, Play.find("Loader(Clone)").transform.position.z);
@@ -95,7 +95,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Back_key_returns_scenes_to_the_menu_and_quits_from_the_menu()
+	public void backKeyReturnsScenesToTheMenuAndQuitsFromTheMenu()
 	{
 		try {
 			foreach (string name in new[] { "LevelMenuScene", "HelpScene", "StatsScene" }) {
@@ -114,7 +114,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Share_rate_and_policy_buttons_open_their_addresses()
+	public void shareRateAndPolicyButtonsOpenTheirAddresses()
 	{
 		Play.scene("Menu");
 		Play.tap("shareButton");
@@ -130,7 +130,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Small_devices_scale_the_scalable_UI()
+	public void smallDevicesScaleTheScalableUI()
 	{
 		Play.scene("Menu");
 		float logoY = Play.find("logo").transform.position.y;
@@ -147,14 +147,14 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void The_logo_follows_the_screen_aspect()
+	public void theLogoFollowsTheScreenAspect()
 	{
 		Assert.DoesNotContain("? no logo", Play.example("--screen 1024x768", "tap logo\n"));
 		Assert.Contains("? no logo", Play.example("--screen 1280x768", "tap logo\n"));
 	}
 
 	[Fact]
-	public void Level_menu_shows_locks_and_coins_from_progress_and_opens_only_open_levels()
+	public void levelMenuShowsLocksAndCoinsFromProgressAndOpensOnlyOpenLevels()
 	{
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("lastDoneLevelNumber", 0);
@@ -179,7 +179,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Level_1_opens_through_the_intro_which_steps_through_its_timeline_then_loads_the_level()
+	public void level1OpensThroughTheIntroWhichStepsThroughItsTimelineThenLoadsTheLevel()
 	{
 		PlayerPrefs.DeleteAll();
 		Play.scene("LevelMenuScene");
@@ -215,7 +215,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Buttons_react_after_the_press_and_once_per_touch()
+	public void buttonsReactAfterThePressAndOncePerTouch()
 	{
 		Play.scene("Menu");
 		Button share = Play.find("shareButton").GetComponent<Button>();
@@ -238,7 +238,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Help_slides_step_within_their_bounds()
+	public void helpSlidesStepWithinTheirBounds()
 	{
 		Play.scene("HelpScene");
 		Assert.Equal("Touch left or right side to run", Play.text("slideDescription"));
@@ -256,7 +256,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Stats_show_the_saved_coins_scores_and_the_helmet_of_the_last_done_level()
+	public void statsShowTheSavedCoinsScoresAndTheHelmetOfTheLastDoneLevel()
 	{
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("userCollectedCoins", 45);
@@ -272,7 +272,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void The_help_walker_follows_arrows_and_touch_halves_within_the_screen()
+	public void theHelpWalkerFollowsArrowsAndTouchHalvesWithinTheScreen()
 	{
 		Play.scene("HelpScene");
 		Transform walker = Play.find("walker").transform;
@@ -292,7 +292,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Scenery_moves_and_stops_while_paused()
+	public void sceneryMovesAndStopsWhilePaused()
 	{
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("lastDoneLevelNumber", 2);
@@ -327,7 +327,7 @@ public class MenuTests
 
 	// The menu's TimerbasedFactory: a cloud at most every 5 s, from its pool, drifting right.
 	[Fact]
-	public void Menu_clouds_come_on_a_timer()
+	public void menuCloudsComeOnATimer()
 	{
 		Play.scene("Menu");
 		Host.Run(4.8f);
@@ -343,7 +343,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void A_user_session_wins_level_1_and_the_level_menu_then_opens_level_2()
+	public void aUserSessionWinsLevel1AndTheLevelMenuThenOpensLevel2()
 	{
 		string session = "tap levelsButton\nwait 1\ntap levelButton(Clone) 1\nwait 40\n"
 			+ "tap nextTaskButton\nwait 1\ntap nextTaskButton\nwait 1\ntap nextTaskButton\nwait 1\ntap nextTaskButton\nwait 45\n"
