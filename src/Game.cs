@@ -228,9 +228,9 @@ public class Game : SceneBase
 				playSlowMoEffectSound();
 				playClockTickSound();
 				// Slow motion halves the global time scale for 5 unscaled seconds, and Update
-				// counts that time in real seconds.
+				// counts that time in real seconds; its indicator shows as long.
 				Time.timeScale = 0.5f;
-				_slowMotionTimer = 5;
+				_effectTimer = _slowMotionTimer = 5;
 				break;		
 			case GameEffects.DestroyStones:
 				playRemoveStonesEffectSound();
@@ -331,6 +331,7 @@ public class Game : SceneBase
 		}
 	
 		_currentEffect = GameEffects.None;
+		_effectOn = false;
 		effectIndicator.applyOpacity(0.5f);
 		effectIndicator.gameObject.active = false;
 		_activeIndicators.Remove(effectIndicator.gameObject);
@@ -801,8 +802,9 @@ public class Game : SceneBase
 		restartGame();
 		_yezhiMaterial = Yezhi.main.renderer.sharedMaterial;
 		
-		// Trees are switched off for the first three levels no matter what the config says.
-		if(levelNumber <=2){
+		// Trees are switched off for the first three levels no matter what the config says, and
+		// where the config turns them off; birds and grass start only where it left them on.
+		if(levelNumber <=2 || !treeGenerator.gameObject.active){
 		treeGenerator.gameObject.active = false;
 		}else{
 		treeGenerator.gameObject.active = true;
@@ -813,13 +815,15 @@ public class Game : SceneBase
 		cloudGenerator.registrateInstances();
 		cloudGenerator.dropNowWithOffset(3);
 		
-		birdsGenerator.gameObject.active = true;
+		if(birdsGenerator.gameObject.active){
 		birdsGenerator.registrateInstances();
 		birdsGenerator.dropNowWithOffset(3);
+		}
 		
-		grassGenerator.gameObject.active = true;
+		if(grassGenerator.gameObject.active){
 		grassGenerator.registrateInstances();
 		grassGenerator.dropNowWithOffset(3);
+		}
 
 	}
 	
@@ -1209,9 +1213,9 @@ public class Game : SceneBase
 				}else if(_effectTimer < 3 || _slowMotionTimer < 3){
 					effectIndicator.applyOpacity(Mathf.PingPong(Time.time * 2, 0.5f));
 				}
-				// When slow motion ends, timeScale is not reset at once; _returnEffectMode ramps
-				// it back to 1 in the block at the end of Update.
-				if(_slowMotionTimer < 0){
+				// When slow motion runs out in this step, timeScale is not reset at once;
+				// _returnEffectMode ramps it back to 1 in the block at the end of Update.
+				if(_slowMotionTimer <= 0 && _slowMotionTimer + dt > 0){
 					stopClockTickSound();
 					_returnEffectMode = true;
 				}
