@@ -124,7 +124,7 @@ public class Button : MonoBehaviour {
         {
             proceed();
         }
-        if (!customControl)
+        if (!disabled && !customControl)
         {
             renderer.material.mainTexture = normal;
         }
@@ -175,7 +175,11 @@ public class Button : MonoBehaviour {
 
     public void OnEnable()
     {
-        updateNormalView();
+        // A disabled button keeps the off texture that OnDisable gave it.
+        if (!disabled)
+        {
+            updateNormalView();
+        }
     }
 
     public void playClickSound()

@@ -235,6 +235,16 @@ public class MenuTests
 		Host.Run(0.3f);
 		Assert.True(shown("soundButton") && shown("twitterButton"));
 		Assert.Empty(Host.log);
+
+		// A disabled button keeps its off texture when shown again and through a touch, and sends nothing.
+		Button levels = Play.find("levelsButton").GetComponent<Button>();
+		levels.setEnabled(false);
+		levels.gameObject.active = false;
+		levels.gameObject.active = true;
+		Assert.Same(levels.off, shownTexture("levelsButton"));
+		Play.tap("levelsButton");
+		Assert.Same(levels.off, shownTexture("levelsButton"));
+		Assert.Equal("Menu", scene);
 	}
 
 	[Fact]
