@@ -136,12 +136,15 @@ public class CustomFont : MonoBehaviour
     private IEnumerator bakeString()
     {
         yield return new WaitForEndOfFrame();
+        // A text set twice in a frame starts two bakes; each replaces what the other baked.
+        spriteManager.purge();
         _bakeStringToGameobject(_str, _go, _xxx, _yyy);
     }
 
     private IEnumerator bakeStrings()
     {
         yield return new WaitForEndOfFrame();
+        spriteManager.purge();
         for (int i = 0; i < _strings.Length; i++)
         {
             _bakeStringToGameobject(_strings[i], _go, _xxx, _yyy + verticalKerning * (i - _strings.Length / 2f));
@@ -240,7 +243,7 @@ public class CustomFont : MonoBehaviour
 
     /// <summary>
     /// Loads glyphs, assigns the material and marks ready; auto-baking goes through the text setter
-    /// so it only rebuilds on change.
+    /// so it only rebuilds on change, and only while no text has been set.
     /// </summary>
     private void restart()
     {
@@ -248,7 +251,7 @@ public class CustomFont : MonoBehaviour
         gameObject.renderer.material = fontMaterial;
         _ready = true;
 
-        if (autoBakingString != null && autoBakingString != string.Empty)
+        if (autoBakingString != null && autoBakingString != string.Empty && _text == null)
         {
             text = autoBakingString;
         }

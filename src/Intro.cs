@@ -339,9 +339,8 @@ public class Intro : SceneBase {
         _timerStart = 1.0f;
         break;
       case StepState.Step15:
-        // Steps 15 and 16 set the timer directly to 0.1 s, giving short shake bursts without
-        // changing _timerStart.
-        _timer = 0.1f;
+        // Steps 15 and 16 last 0.1 s each, giving short shake bursts.
+        _timerStart = 0.1f;
         replaceChilds();
         foreach (PoppedUp think in thinks) {
           think.renderer.enabled = false;
@@ -350,7 +349,7 @@ public class Intro : SceneBase {
         bangs[0].renderer.enabled = true;
         break;
       case StepState.Step16:
-        _timer = 0.1f;
+        _timerStart = 0.1f;
         bangs[1].unpause();
         bangs[1].renderer.enabled = true;
         break;

@@ -22,7 +22,7 @@ public class PlatformTrigger : Pausable {
 						Yezhi.main.kill(drop.transform.position);	
 					}
 					// isFly is true in Die mode as well as Fly, so this branch is reached after a
-					// fatal hit too, and it dereferences Game.sharedGame() without a null check.
+					// fatal hit too; without a Game instance the smash scores nothing.
 					if (Yezhi.main.isFly()) {
 						// Only a stone below the trigger is smashed. The points grow with the run:
 						// reverseFly increments stonesCrashed first, so the first stone gives 100,
@@ -30,7 +30,7 @@ public class PlatformTrigger : Pausable {
 						if (drop.transform.position.y<transform.position.y) {
 							Yezhi.main.reverseFly();
 							int s = 100*Yezhi.main.stonesCrashed;
-							Game.sharedGame().addScores(s);
+							if (Game.sharedGame()!=null) Game.sharedGame().addScores(s);
 							drop.kaboomed().proceedBoom(true, "+"+s, true);
 						}
 					}

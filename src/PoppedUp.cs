@@ -33,9 +33,9 @@ public class PoppedUp : Pausable {
 
 	public void restart() {
 		_currentTime = 0.0f;
-		// The lerp factor is time/popTime but the phase ends at popTime*maxPeakPercentage, so the
-		// peak reached is below maxScale before snapping to it.
-		_peakMul = 1.0f/popTime;
+		// The lerp factor runs from 0 to 1 over the phase, which ends at popTime*maxPeakPercentage,
+		// so the scale reaches maxScale as the phase ends.
+		_peakMul = 1.0f/(popTime * maxPeakPercentage);
 		_maxPeakPlace = popTime * maxPeakPercentage;
 		// Length of the after-peak phase, e.g. popTime 1 and 0.8 gives 0.2 seconds; fadeout reuses
 		// it.
@@ -82,9 +82,10 @@ public class PoppedUp : Pausable {
 			if (_currentTime < _invertMaxPeakPercentage) {
 				curScale = Mathf.Lerp(maxScale, 0.0f, (_currentTime * (1.0f)/_invertMaxPeakPercentage));
 			} else {
-				// After fadeout the state moves past the enum, no case matches, and scale stays at
-				// normalScale.
+				// After fadeout the state moves past the enum and it pauses itself at zero scale.
 				_currentState = _currentState + 1;
+				curScale = 0.0f;
+				pause();
 			}
 			break;
 		

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Fits the main camera's orthographic size to the target's box (or its scale if it has no
-/// collider) so the whole playfield shows, then places the camera relative to followTarget.
+/// collider) so the playfield fills the screen, then places the camera relative to followTarget.
 /// </summary>
 public class ScreenConfig : MonoBehaviour
 {
@@ -31,7 +31,8 @@ public class ScreenConfig : MonoBehaviour
         }
 
         // When the screen is narrower than the target, height decides the size; otherwise width
-        // divided by aspect, so the target always fits entirely on screen.
+        // divided by aspect, so the target fills the screen and its sides or its top and bottom
+        // are cut (CameraFollowTo follows the hedgehog vertically on wide screens).
         if (Camera.main.aspect <= width / height)
         {
             Camera.main.orthographicSize = height / 2;

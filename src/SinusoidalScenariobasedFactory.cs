@@ -37,6 +37,8 @@ public class SinusoidalScenariobasedFactory : PrefabFactory {
 				if (repeateble) {
 					_resetStartCount();
 					_isDone = false;
+					_secondsToDrop += _popEvent();
+					continue;
 				} else {
 					return;
 				}
@@ -151,13 +153,13 @@ public class SinusoidalScenariobasedFactory : PrefabFactory {
 	}
 
 	public override void restart() {
-		// After a time shift restart does nothing, and the flag is never cleared.
+		// The first restart after a time shift does nothing, so the shifted schedule stands.
 		if (!_isTimeShift) {
-			_isTimeShift	= false;
 			_isDone		 = false;
 			_resetStartCount();
 			_secondsToDrop  = _popEvent() + 0.1f;
 		}
+		_isTimeShift	= false;
 	}
 
 	private void _resetStartCount() {
@@ -171,6 +173,7 @@ public class SinusoidalScenariobasedFactory : PrefabFactory {
 			if (repeateble) {
 				_resetStartCount();
 				_isDone	= false;
+				_secondsToDrop	+= _popEvent();
 			} else{
 				return;
 			}

@@ -28,6 +28,7 @@ public class TiledTextureMover : Pausable {
 	// Use this for initialization
 	void Start () {
 		_internalDirection = direction;
+		_internalTimer = timer;
 		_mainMat = renderer.material;
 		// A zero correction keeps the material's tiling on that axis.
 		if (materialCorrectionX != 0.0f) {
@@ -40,8 +41,7 @@ public class TiledTextureMover : Pausable {
 	
 	public void reset() {
 		_internalDirection = direction;
-		// reset also restarts the reversal timer; Start leaves it at 0, so an animated mover
-		// reverses on its first frame.
+		// reset also restarts the reversal timer, as Start does.
 		_internalTimer = timer;
 		_offset	= 0;
 		if (_mainMat) {

@@ -586,7 +586,8 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 	
 	private void launchSlowMo() {
 		if (canLaunchSlowMo()) {
-			// Each launch costs 2 but only needs 1 in stock, so the count can go to -1.
+			// Each launch takes 2 and applyEffect gives 1 back, as it does for a pickup, so a
+			// launch costs the one in stock.
 			slowMoCount -= 2;		
 			Game.sharedGame().updateSlowMoCount();
 			
