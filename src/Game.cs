@@ -152,17 +152,17 @@ public class Game : SceneBase
 		{
 			stopScoreAnimation();
 		}
-		int _fixedValue = (int)(_scoreFull * (1 - _scoreAnimationCurrentStep));
-		_fixedValue					= _fixedValue <0 ? 0 : _fixedValue;
-		string text = "" + _fixedValue;
+		int newStack = (int)(_scoreFull * (1 - _scoreAnimationCurrentStep));
+		newStack					= newStack <0 ? 0 : newStack;
+		string text = "" + newStack;
 		// The score is only updated when the displayed number changes, so frames where the integer
 		// stack stays the same add nothing.
 		if(text != stackScores.text){
 			stackScores.text			= text;
 			// Each visible drop of the stack adds _coinCost points per coin removed. Example: a
 			// stack going from 12 to 10 adds 200 points.
-			_score +=  (_scoreAnimationCoinsStack - _fixedValue)*_coinCost;
-			_scoreAnimationCoinsStack	= _fixedValue;
+			_score +=  (_scoreAnimationCoinsStack - newStack)*_coinCost;
+			_scoreAnimationCoinsStack	= newStack;
 			levelScores.text			= "" + _score;
 		}
 	}
@@ -182,8 +182,8 @@ public class Game : SceneBase
 	
 	//name constants for config parsing	
 	private static string NodeLevelConfigNumber   				= "level_number"; 
-	private static string NodeLevelConfigBacgrkoundLevel1	 	= "background_l1"; 
-	private static string NodeLevelConfigBacgrkoundLevel2 		= "background_l2"; 
+	private static string NodeLevelConfigBackgroundLevel1	 	= "background_l1"; 
+	private static string NodeLevelConfigBackgroundLevel2 		= "background_l2"; 
 	private static string NodeLevelConfigForeground 			= "foreground"; 
 	private static string NodeLevelConfigForegroundDots 		= "foreground_dots"; 
 	private static string NodeLevelConfigForegroundDrops 		= "foreground_drops"; 
@@ -274,10 +274,10 @@ public class Game : SceneBase
 	}
 	
 	public void clearPlayground(){
-		foreach(SinusoidalDrop a in SinusoidalDrop.allSinusoidalDrops())
+		foreach(SinusoidalDrop drop in SinusoidalDrop.allSinusoidalDrops())
 		{
-			if(a.gameObject.active){
-				a.kaboomed().boom(true, null);
+			if(drop.gameObject.active){
+				drop.kaboomed().boom(true, null);
 			}
 		}
 		SinusoidalDrop.purge();
@@ -288,10 +288,10 @@ public class Game : SceneBase
 	
 		ArrayList stones = SinusoidalDrop.allSinusoidalDropOfTypeAndActive(SinusoidalDrop._DropType.Stone, true);
 		
-		foreach(SinusoidalDrop a in stones)
+		foreach(SinusoidalDrop stone in stones)
 		{			
 			addScores(100);			
-			a.kaboomed().boom(true, "100");
+			stone.kaboomed().boom(true, "100");
 		}
 	}
 	
@@ -300,21 +300,21 @@ public class Game : SceneBase
 		int i = 0; 		
 		ArrayList stones = SinusoidalDrop.allSinusoidalDropOfTypeAndActive(SinusoidalDrop._DropType.Stone, true);
 		
-		foreach(SinusoidalDrop a in stones)
+		foreach(SinusoidalDrop stone in stones)
 		{	
 			// Only as many stones change into coins as there are inactive pooled coins; any extra
 			// stones stay as stones.
 			if(i >= coinsVoidItems.Count) break;
-			SinusoidalDrop b = (SinusoidalDrop)coinsVoidItems[i];
-			b.transform.position = a.transform.position;
+			SinusoidalDrop coin = (SinusoidalDrop)coinsVoidItems[i];
+			coin.transform.position = stone.transform.position;
 			
-			b.gameObject.active = true;
+			coin.gameObject.active = true;
 			// The tag presumably marks coins created from stones, separate from generator-spawned
 			// ones; other code may check for it.
-			b.tag = "hack";
-			b.configurate(a);
+			coin.tag = "hack";
+			coin.configurate(stone);
 			
-			a.kaboomed().boom(true, null);
+			stone.kaboomed().boom(true, null);
 			i++;
 		}
 	}
@@ -341,12 +341,12 @@ public class Game : SceneBase
 	private void compactIndicators(){
 		// Indicators are laid out horizontally 128 units apart, starting at x = -20, in the order
 		// they were activated.
-		int y = -20;
-		foreach(GameObject a in _activeIndicators){
-			Vector3 fixedVector = a.transform.position;
-			fixedVector.x = y;
-			a.transform.position = fixedVector;
-			y -= 128;
+		int x = -20;
+		foreach(GameObject indicator in _activeIndicators){
+			Vector3 fixedVector = indicator.transform.position;
+			fixedVector.x = x;
+			indicator.transform.position = fixedVector;
+			x -= 128;
 		}
 	}
 	
@@ -360,10 +360,10 @@ public class Game : SceneBase
 		_selectedLevelScenario = sls;
 	}
 	
-	private void _hidePlaybutton(bool f)
+	private void _hidePauseButton(bool hide)
 	{
 		Vector3 vector	= pauseButton.gameObject.transform.position;
-		vector.z			= f ? 1000 : 2000;
+		vector.z			= hide ? 1000 : 2000;
 		pauseButton.gameObject.transform.position = vector;
 	}
 	
@@ -403,10 +403,6 @@ public class Game : SceneBase
 	
 	public SpriteManager effectIndicator;
 	public Button leftArrow;
-	/// <summary>
-	/// Stone types are split across nine generators; configurateScenario fills exactly nine buckets
-	/// and indexes stoneGenerators[0..8], so this array needs at least nine entries.
-	/// </summary>
 	public Button rightArrow;
 	public Button scoreNextButton;
 	public Button[] goldCoins;
@@ -438,6 +434,10 @@ public class Game : SceneBase
 	public SinusoidalScenariobasedFactory cloudGenerator;
 	public SinusoidalScenariobasedFactory grassGenerator;
 	
+	/// <summary>
+	/// Stone types are split across nine generators; configurateScenario fills exactly nine buckets
+	/// and indexes stoneGenerators[0..8], so this array needs at least nine entries.
+	/// </summary>
 	public SinusoidalScenariobasedFactory[] stoneGenerators;	
 	public SinusoidalScenariobasedFactory coinsGenerator;
 	public SinusoidalScenariobasedFactory gcoinsGenerator;
@@ -455,9 +455,9 @@ public class Game : SceneBase
 
 	private bool _inited = false;	
 
-	private int bc = 0;
+	private int _savedBonusCoins = 0;
 	
-	private int cc = 0;
+	private int _bankedCoins = 0;
 	
 	public TextAsset levelConfig;
 	public TextAsset scenarioConfig;
@@ -516,8 +516,8 @@ public class Game : SceneBase
 		{
 			levelNumber				= (int)jsonTree[NodeLevelConfigNumber];
 			_isFirstLevel			= levelNumber == 0;
-			backgroundImage 		= loadResourceAtPathOfType<Texture2D>((string)jsonTree[NodeLevelConfigBacgrkoundLevel1]);
-			backgroundImage2 		= loadResourceAtPathOfType<Texture2D>((string)jsonTree[NodeLevelConfigBacgrkoundLevel2]);
+			backgroundImage 		= loadResourceAtPathOfType<Texture2D>((string)jsonTree[NodeLevelConfigBackgroundLevel1]);
+			backgroundImage2 		= loadResourceAtPathOfType<Texture2D>((string)jsonTree[NodeLevelConfigBackgroundLevel2]);
 			foregroundTile 			= loadResourceAtPathOfType<Texture2D>((string)jsonTree[NodeLevelConfigForeground]);
 			foregroundDots 			= loadResourceAtPathOfType<Texture2D>((string)jsonTree[NodeLevelConfigForegroundDots]); 
 			foregroundDrops 		= loadResourceAtPathOfType<Texture2D>((string)jsonTree[NodeLevelConfigForegroundDrops]); 
@@ -536,7 +536,7 @@ public class Game : SceneBase
 			// by whether their key exists at all, whatever its value.
 			flash1.active = flash2.active =	!jsonTree.containsKey(NodeLevelConfigHideFlash);
 			
-			if(jsonTree.containsKey(NodeLevelConfigGenerateBackground2) == true)
+			if(jsonTree.containsKey(NodeLevelConfigGenerateBackground2))
 				background2.active 	= false;
 			else {
 				background2.active 	= true;
@@ -569,7 +569,7 @@ public class Game : SceneBase
 				}
 			}
 			
-			if(jsonTree.containsKey(NodeLevelConfigGrassConfig) == true) {
+			if(jsonTree.containsKey(NodeLevelConfigGrassConfig)) {
 				GameObject grass = Instantiate(grassGenerator.template) as GameObject;	
 				grass.name 			= grassGenerator.template.name;
 				grassGenerator.template 	= grass;
@@ -661,7 +661,7 @@ public class Game : SceneBase
 				JsonData scenario = jsonTree[NodeLevelScenarioData][i];
 				// A bare string entry counts as type 0, a silver coin. Any other code outside the
 				// handled ranges, such as 24-99 or 900 and above, is silently dropped.
-				int colide = convertType(scenario);
+				int type = convertType(scenario);
 				// Per-entry amplitude, velocity and length override the file-level defaults read
 				// above. The file-level keys are read without a containsKey check, so they must be
 				// present.
@@ -687,45 +687,45 @@ public class Game : SceneBase
 				
 				Vector5 vec = new Vector5(vel,amp,len,time,0);
 
-				if(colide == 0)
+				if(type == 0)
 				{
 					coins.Add(vec);
-				}else if(colide == 1){
+				}else if(type == 1){
 					gcoins.Add(vec);
-				}else if(colide >= 2 && colide <=23){
+				}else if(type >= 2 && type <=23){
 				 	// Codes 2-23 map to helmet variants 0-21. Example: 5 gives s = 3.
-				 	vec.s 	= colide - 2;
+				 	vec.s 	= type - 2;
 					helmetItems.Add(vec);
-				}else  if(colide >= 100 && colide < 200)
+				}else  if(type >= 100 && type < 200)
 				 {
 				 	// A stone code 1XY picks generator Y (0-9) and variant X. Example: 137 goes to
 				 	// stoneGenerators[7] with s = 3. A last digit of 9 indexes stonesPortion[9],
 				 	// which is past the nine buckets and throws.
-				 	int typeindex = colide % 10;
-				 	vec.s  = (colide % 100) / 10;
+				 	int typeindex = type % 10;
+				 	vec.s  = (type % 100) / 10;
 				 	stonesPortion[typeindex].Add(vec);
-				 }else if(colide >= 200 && colide < 300){
+				 }else if(type >= 200 && type < 300){
 				 	// Codes in the hundreds from 200 to 899 keep only the last two digits as the
 				 	// variant. Example: 412 becomes a cloud with s = 12.
-				 	vec.s 	= colide % 100;
+				 	vec.s 	= type % 100;
 				 	landscape.Add(vec);
-				 }else if(colide >= 300 && colide < 400){
-				 	vec.s 	= colide % 100;
+				 }else if(type >= 300 && type < 400){
+				 	vec.s 	= type % 100;
 				 	grass.Add(vec);
-				 }else if(colide >= 400 && colide < 500){
-				 	vec.s 	= colide % 100;
+				 }else if(type >= 400 && type < 500){
+				 	vec.s 	= type % 100;
 				 	clds.Add(vec);
-				 }else if(colide >= 500 && colide < 600){
-				 	vec.s 	= colide % 100;
+				 }else if(type >= 500 && type < 600){
+				 	vec.s 	= type % 100;
 				 	trees.Add(vec);
-				 }else if(colide >= 600 && colide < 700){
-				 	vec.s 	= colide % 100;
+				 }else if(type >= 600 && type < 700){
+				 	vec.s 	= type % 100;
 				 	birds.Add(vec);
-				}else if(colide >= 700 && colide < 800){
-				    vec.s 	= colide % 100;
+				}else if(type >= 700 && type < 800){
+				    vec.s 	= type % 100;
 				    effects.Add(vec);
-				}else if(colide >= 800 && colide < 900){
-				    vec.s 	= colide % 100;
+				}else if(type >= 800 && type < 900){
+				    vec.s 	= type % 100;
 				    armor.Add(vec);
 				}
 			}
@@ -769,8 +769,8 @@ public class Game : SceneBase
 	
 	public override void Start(){
 		base.Start();
-		// Only one Game may exist. Because __shared is static and never cleared in the shown code,
-		// a second Start in the same session throws.
+		// Only one Game may exist at a time. __shared is static and never cleared, but a Game destroyed
+		// with its scene compares equal to null, so only a second Game in the same scene throws.
 		if(__shared != null){
 			throw new System.InvalidOperationException("Singleton already has");
 		}
@@ -841,13 +841,12 @@ public class Game : SceneBase
 	
 	private void lateInit()
 	{	
-		float f = 0;
 		Vector3 point			= camera.ScreenToWorldPoint(new Vector3(0, Screen.height, camera.nearClipPlane));
-		// 524 is treated as the designed top of the world. f is how far the real screen top falls
+		// 524 is treated as the designed top of the world. shortfall is how far the real screen top falls
 		// short, and clouds and birds are shifted down by it.
-		f					= 524 - point.y ;
-		cloudGenerator.gameObject.transform.Translate(0, -f, 0);
-		birdsGenerator.gameObject.transform.Translate(0, -f, 0);
+		float shortfall		= 524 - point.y ;
+		cloudGenerator.gameObject.transform.Translate(0, -shortfall, 0);
+		birdsGenerator.gameObject.transform.Translate(0, -shortfall, 0);
 		pauseButton.gameObject.transform.position		= new Vector3(pauseButton.gameObject.transform.position.x,
 																	point.y - 50,
 																		pauseButton.gameObject.transform.position.z);
@@ -868,8 +867,8 @@ public class Game : SceneBase
 		timeLabel.gameObject.transform.position			= new Vector3(timeLabel.gameObject.transform.position.x,
 																	point.y - 50,
 																		timeLabel.gameObject.transform.position.z);
-		leftArrow.gameObject.transform.Translate(0, -(f + 48) / 2, 0);
-		rightArrow.gameObject.transform.Translate(0, -(f + 48) / 2, 0);
+		leftArrow.gameObject.transform.Translate(0, -(shortfall + 48) / 2, 0);
+		rightArrow.gameObject.transform.Translate(0, -(shortfall + 48) / 2, 0);
 		finalSplash.transform.position					= new Vector3(finalSplash.transform.position.x,
 																	point.y - 384,
 																		finalSplash.transform.position.z);
@@ -1144,11 +1143,10 @@ public class Game : SceneBase
 
 	private void runtimePlayed() {
 		if(_timer > 0){
-			int min = 0;
 			// Minutes are not capped at 59. Example: 125 s shows 02:05.
 			int sec = (int)_timer % 60;
 			string text;
-			min	= (int)_timer / 60;
+			int min	= (int)_timer / 60;
 			if(min < 10){
 				text 	= "0" + min;
 			}else{
@@ -1166,12 +1164,12 @@ public class Game : SceneBase
 				timeLabel.text = text;
 			}
 		}
-		if(_coinsChanged == true){
+		if(_coinsChanged){
 			_coinsChanged 				= false;
 			coinsLabel.text				= "Coins: " + _coins;
 		}
 		
-		if(_scoreChanged == true){
+		if(_scoreChanged){
 			_scoreChanged				= false;
 			scoreLabel.text				= "Score: " + _score;
 		}
@@ -1186,7 +1184,7 @@ public class Game : SceneBase
 				_stepScoreAnimation.Invoke(Time.deltaTime);
 			}
 		}else{
-			if(_inited == false){
+			if(!_inited){
 				_inited = true;
 				lateInit();
 			}
@@ -1270,7 +1268,7 @@ public class Game : SceneBase
 	private enum _SplashStage	   {	 Stage1, Stage2, Stage3, Stage4}
 
 	private void _updateState () {
-		//here aligmenr state repersentation on/off ui
+		//here the ui is turned on and off to represent the state
 		_prevRuntimeState	= _runtimeState;
 		_prevLevelState		= _levelState;
 		_prevStageState		= _stageState;
@@ -1283,7 +1281,7 @@ public class Game : SceneBase
 		pauseMenuContainer.SetActiveRecursively(false);
 		scoreMenuContainer.SetActiveRecursively(false);
 		levelLabel.gameObject.active		= _runtimeState != _RuntimeState.Played;
-		_hidePlaybutton(_levelState != _LevelState.InProgress);
+		_hidePauseButton(_levelState != _LevelState.InProgress);
 		switch(_stageState){
 		case _StageState.Stage0:
 		default:
@@ -1347,8 +1345,8 @@ public class Game : SceneBase
 		Time.timeScale = 1;
 		stopEffect();
 		//looking at configs
-		cc = PlayerPrefs.GetInt("userCollectedCoins", 0);
-		bc = GameConfig.collectedBonusCoinsForLevel(levelNumber);
+		_bankedCoins = PlayerPrefs.GetInt("userCollectedCoins", 0);
+		_savedBonusCoins = GameConfig.collectedBonusCoinsForLevel(levelNumber);
 		// The win or loss is decided only on collected silver coins against the level requirement;
 		// score does not count.
 		if(_coins < requiredCoinsToWin){
@@ -1364,21 +1362,21 @@ public class Game : SceneBase
 	}
 	
 	private void updateScores(){
-			int lnl = GameConfig.lastDoneLevelNumber();
-		if(lnl < levelNumber){
+			int lastDoneLevel = GameConfig.lastDoneLevelNumber();
+		if(lastDoneLevel < levelNumber){
 			GameConfig.setLastDoneLevelNumber(levelNumber);
 		}
-		// The coin bank only gains the surplus above the level's requirement. Example: cc = 40, 25
-		// coins collected, 20 required stores 45. This method runs both in endGame and again in
-		// stopScoreAnimation; cc keeps the bank read in endGame, so the second call stores the same
-		// sum and the surplus is banked once.
-		PlayerPrefs.SetInt("userCollectedCoins", 	cc + _coins - requiredCoinsToWin);
+		// The coin bank only gains the surplus above the level's requirement. Example: _bankedCoins =
+		// 40, 25 coins collected, 20 required stores 45. This method runs both in endGame and again in
+		// stopScoreAnimation; _bankedCoins keeps the bank read in endGame, so the second call stores
+		// the same sum and the surplus is banked once.
+		PlayerPrefs.SetInt("userCollectedCoins", 	_bankedCoins + _coins - requiredCoinsToWin);
 		
-		if(bc < _bonusCoins ){
+		if(_savedBonusCoins < _bonusCoins ){
 			PlayerPrefs.SetInt("level" + levelNumber + "CollectedBonusCoins", _bonusCoins);
 		}
 		GameConfig.updateBestScoreForLevel(levelNumber, _score);
-		bc = GameConfig.collectedBonusCoinsForLevel(levelNumber);
+		_savedBonusCoins = GameConfig.collectedBonusCoinsForLevel(levelNumber);
 	}
 	
 	public	void killPlayer(GameObject killer) {
