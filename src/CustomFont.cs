@@ -82,15 +82,15 @@ public class CustomFont : MonoBehaviour
     /// <summary>
     /// Rebuilds all glyph sprites for str; sprites from a previous bake are purged first.
     /// </summary>
-    public void bakeStringToGameobject(string str, GameObject go = null, float xxx = 0, float yyy = 0)
+    public void bakeStringToGameobject(string str, GameObject go = null, float offsetX = 0, float offsetY = 0)
     {
         if (_dirty)
         {
             spriteManager.purge();
         }
         _go = go;
-        _xxx = xxx;
-        _yyy = yyy;
+        _offsetX = offsetX;
+        _offsetY = offsetY;
 
         if (!moreThanOneLine)
         {
@@ -103,13 +103,13 @@ public class CustomFont : MonoBehaviour
             }
             else
             {
-                _bakeStringToGameobject(_str, _go, _xxx, _yyy);
+                _bakeStringToGameobject(_str, _go, _offsetX, _offsetY);
             }
         }
         else
         {
             // With moreThanOneLine set, '|' separates lines; each line is offset by
-            // verticalKerning, centred on yyy. For 3 lines at 32: offsets -48, -16, 16.
+            // verticalKerning, centred on offsetY. For 3 lines at 32: offsets -48, -16, 16.
             _strings = str.Split(new char[] {'|'});
             if (bakeInSeparatedThread && !Main.hasMoreThanOneCore())
             {
@@ -119,7 +119,7 @@ public class CustomFont : MonoBehaviour
             {
                 for (int i = 0; i < _strings.Length; i++)
                 {
-                    _bakeStringToGameobject(_strings[i], _go, _xxx, _yyy + verticalKerning * (i - _strings.Length / 2f));
+                    _bakeStringToGameobject(_strings[i], _go, _offsetX, _offsetY + verticalKerning * (i - _strings.Length / 2f));
                 }
             }
         }
@@ -129,8 +129,8 @@ public class CustomFont : MonoBehaviour
 
     private GameObject _go;
     private string _str;
-    private float _xxx;
-    private float _yyy;
+    private float _offsetX;
+    private float _offsetY;
     private string[] _strings;
 
     private IEnumerator bakeString()
@@ -138,7 +138,7 @@ public class CustomFont : MonoBehaviour
         yield return new WaitForEndOfFrame();
         // A text set twice in a frame starts two bakes; each replaces what the other baked.
         spriteManager.purge();
-        _bakeStringToGameobject(_str, _go, _xxx, _yyy);
+        _bakeStringToGameobject(_str, _go, _offsetX, _offsetY);
     }
 
     private IEnumerator bakeStrings()
@@ -147,15 +147,15 @@ public class CustomFont : MonoBehaviour
         spriteManager.purge();
         for (int i = 0; i < _strings.Length; i++)
         {
-            _bakeStringToGameobject(_strings[i], _go, _xxx, _yyy + verticalKerning * (i - _strings.Length / 2f));
+            _bakeStringToGameobject(_strings[i], _go, _offsetX, _offsetY + verticalKerning * (i - _strings.Length / 2f));
         }
     }
 
     /// <summary>
-    /// Lays out glyph sprites left to right, tracking the advance in i, then shifts all sprites
+    /// Lays out glyph sprites left to right, tracking the advance, then shifts all sprites
     /// added in this call by the alignment distance.
     /// </summary>
-    private void _bakeStringToGameobject(string str, GameObject go, float xxx, float yyy)
+    private void _bakeStringToGameobject(string str, GameObject go, float offsetX, float offsetY)
     {
         if (!_ready)
         {
@@ -174,59 +174,59 @@ public class CustomFont : MonoBehaviour
             tPos -= goPos;
             if (tPos.y == 0)
             {
-                tPos.y = -yyy;
+                tPos.y = -offsetY;
             }
             go.transform.localPosition = tPos;
         }
         else
         {
             goPos = go.transform.position;
-            go.transform.localPosition = new Vector3(0, -yyy, 0);
+            go.transform.localPosition = new Vector3(0, -offsetY, 0);
         }
 
-        int i = 0;
+        int advance = 0;
         // Index of the first sprite added by this call, so only these are shifted for alignment.
         int start = spriteManager.lastSpriteIndex();
 
         // Upper-cased because only those glyphs are looked up; a character without an entry gives
         // null and the next line throws.
         char[] chars = str.ToUpper().ToCharArray();
-        int lastsp = 0;
-        int lastxoffset = 0;
+        int halfStep = 0;
+        int lastXAdvance = 0;
         for (int n = 0; n < chars.Length; n++)
         {
             GlyphConfig tConfig = configs[chars[n]];
             
             // Half-step per glyph: mean of this and previous advance plus the (capped) offset and
             // spacing, halved. xAdvance 20, previous 20, xOffset 2, spacing 3: (10+10+2+3)/2 = 12.
-            lastsp = (int)((tConfig.xAdvance / 2 + lastxoffset / 2 + (tConfig.xOffset > minIntervalLimit ? minInterval : tConfig.xOffset) + spacingValue) / 2f);
-            lastxoffset = tConfig.xAdvance;
-            // i grows by lastsp twice per glyph, once before and once after placing it, so the
-            // sprite sits centred in its slot.
-            i += lastsp;
+            halfStep = (int)((tConfig.xAdvance / 2 + lastXAdvance / 2 + (tConfig.xOffset > minIntervalLimit ? minInterval : tConfig.xOffset) + spacingValue) / 2f);
+            lastXAdvance = tConfig.xAdvance;
+            // advance grows by halfStep twice per glyph, once before and once after placing it, so
+            // the sprite sits centred in its slot.
+            advance += halfStep;
             Sprite sp = spriteManager.AddSprite(go, tConfig.width, tConfig.height, tConfig.x, tConfig.y + tConfig.height, tConfig.width, tConfig.height, true);
-            sp.clientTransform.Translate(-lastsp * 2, 0, 0);
-            i += lastsp;
+            sp.clientTransform.Translate(-halfStep * 2, 0, 0);
+            advance += halfStep;
             spriteManager.Transform(sp);
         }
 
         Vector3 tPosition = go.transform.position;
-        float halfDistance = 0;
+        float alignShift = 0;
         switch (align)
         {
             case _CustomFontAlign.Center:
                 // Center shifts by half the total run width; Right by all of it; Left leaves
                 // sprites at the origin.
-                halfDistance = (i + lastsp) / 2f;
+                alignShift = (advance + halfStep) / 2f;
                 break;
             case _CustomFontAlign.Right:
-                halfDistance = i + lastsp;
+                alignShift = advance + halfStep;
                 break;
             case _CustomFontAlign.Left:
-                halfDistance = 0;
+                alignShift = 0;
                 break;
         }
-        spriteManager.translateSprites(halfDistance, 0, 0, start);
+        spriteManager.translateSprites(alignShift, 0, 0, start);
         go.transform.position = goPos;
         go.transform.Translate(initialOffset, 0, tPosition.z);
     }

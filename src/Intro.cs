@@ -183,7 +183,7 @@ public class Intro : SceneBase {
     canvas.applyOpacity(_timer/_timerStart);
   }
 
-  private void moveSnapshotOcular (float v) {
+  private void moveIris (float v) {
     // v up to about 0.5 gives a dot up to 1500 units wide; the four edge dots sit just outside it,
     // offset from a 512 by 386 frame.
     float size = v * 3000;
@@ -211,7 +211,7 @@ public class Intro : SceneBase {
     yezhi.applyOpacity(v);
     yezhiEyes.applyOpacity(v);
     text.applyOpacity(v);
-    moveSnapshotOcular(v);
+    moveIris(v);
   }
 
   private void step6 () {
@@ -403,7 +403,7 @@ public class Intro : SceneBase {
     float v = _timer/2.0f;
 
     if (v > 0.2f) {
-      moveSnapshotOcular(v);
+      moveIris(v);
     }
 
   }

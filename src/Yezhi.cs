@@ -59,7 +59,7 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 	public int stonesCrashed;
 	
 	private bool _helmetActive = false;
-	private Animateble _helmentAnimation;
+	private Animateble _helmetAnimation;
 	
 	private bool _previousLeftMoving = false;
 	private bool _previousRightMoving = false;
@@ -68,7 +68,7 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 	private bool _isFallDown;
 	private _YezhiMode _currentMode = _YezhiMode.Walk;
 	private float _flyTime = 0.0f;
-	private bool _isReverceFly;
+	private bool _isReverseFly;
 	
 	private string _currentFace;
 	public string currentFace;
@@ -92,7 +92,7 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		gameObject.transform.position = new Vector3(gameObject.transform.position.x-0.0001f,gameObject.transform.position.y, 0);
 		
 		if (helmet!=null) {
-			_helmentAnimation = helmet.GetComponent<Animateble>();
+			_helmetAnimation = helmet.GetComponent<Animateble>();
 		}
 	}
 	
@@ -106,7 +106,7 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		if (hasAHelmetByDefault) {
 			_helmetActive = true;
 			helmet.renderer.enabled = _helmetActive;
-			_helmentAnimation.playAnimation("idle");
+			_helmetAnimation.playAnimation("idle");
 		} else {
 			_helmetActive = false;
 			helmet.renderer.enabled = _helmetActive;	
@@ -123,7 +123,7 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		_helmetActive = true;
 		helmet.renderer.enabled = _helmetActive;
 		
-		_helmentAnimation.playAnimation("idle");
+		_helmetAnimation.playAnimation("idle");
 	}
 	
 	public void giveHelmet(Material material) {
@@ -139,13 +139,13 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		Game.sharedGame().playHelmetDeleteSound();
 		
 		_helmetActive = false;
-		_helmentAnimation.playAnimation("destroy");
+		_helmetAnimation.playAnimation("destroy");
 		
 		yield return new WaitForSeconds(1.0f);
 		
 		helmet.renderer.enabled = _helmetActive;
 		
-		_helmentAnimation.playAnimation("idle");
+		_helmetAnimation.playAnimation("idle");
 	}
 	
 	/// <summary>
@@ -222,8 +222,8 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		}
 	}
 	
-	public void gameIsRunning(bool f) {		
-		_gameIsRunning = f;
+	public void gameIsRunning(bool isRunning) {		
+		_gameIsRunning = isRunning;
 	}
 	
 	public void Update () {	
@@ -335,13 +335,13 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		if (_currentMode==_YezhiMode.Fly) {
 			float step = 2.0f*Time.deltaTime*speedMultipler();
 			
-			if (_isReverceFly) {
+			if (_isReverseFly) {
 				_isFallDown = false;
 				
 				if (_flyTime>1.56f) {
 					_flyTime-=step;
 				} else {
-					_isReverceFly = false;
+					_isReverseFly = false;
 					_flyTime+=step;	
 				}
 			} else {
@@ -374,7 +374,7 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		playFlySound();
 		stonesCrashed++;
 		
-		_isReverceFly = true;
+		_isReverseFly = true;
 		smoke.playAnimation("launch");
 	}
 	
@@ -473,13 +473,13 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		float angle = Mathf.Atan2(transform.position.y-fly.transform.position.y,transform.position.x-fly.transform.position.x)*180.0f/3.1415f;
 		angle = -angle;
 		
-		if ((angle<50f)) {
+		if (angle<50f) {
 			changeFace("fly_1");	
-		} else if ((angle>130f)) {
+		} else if (angle>130f) {
 			changeFace("fly_5");
-		} else if ((angle>100f)) {
+		} else if (angle>100f) {
 			changeFace("fly_4");
-		} else if ((angle<80f)) {
+		} else if (angle<80f) {
 			changeFace("fly_2");	
 		} else {
 			changeFace("fly_3");
@@ -509,31 +509,31 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 				
 				int eventId = (int)_getInfo();
 				
-				string body = "normal";
-				string face = "normal";
+				string bodyAnimation = "normal";
+				string faceAnimation = "normal";
 				
 				switch(eventId) {
 				case (int)_yezhiAnimations.Idle:
 					break;
 				case (int)_yezhiAnimations.Surprise:
-					face = body = "surprise";
+					faceAnimation = bodyAnimation = "surprise";
 					break;
 				case (int)_yezhiAnimations.Naughtiness:
-					face = body = "naughtiness";
+					faceAnimation = bodyAnimation = "naughtiness";
 					break;
 				case (int)_yezhiAnimations.Happy:
-					face = body = "happy";
+					faceAnimation = bodyAnimation = "happy";
 					break;
 				case (int)_yezhiAnimations.Doltishness:
-					face = body = "doltishness";
+					faceAnimation = bodyAnimation = "doltishness";
 					break;
 				case (int)_yezhiAnimations.LookAtFly:
-					face = body = "look_at_fly";
+					faceAnimation = bodyAnimation = "look_at_fly";
 					break;
 				}
 				
-				changeFace(face);
-				changeBody(body);
+				changeFace(faceAnimation);
+				changeBody(bodyAnimation);
 		
 		_secondsToDrop += _popEvent();
 	}
