@@ -57,9 +57,9 @@ public class Button : MonoBehaviour {
     /// Disabling calls OnDisable directly to show the off texture. Enabling goes through
     /// OnMouseExit, which restores normal unless customControl is set.
     /// </summary>
-    public void setEnabled(bool flag)
+    public void setEnabled(bool enable)
     {
-        disabled = !flag;
+        disabled = !enable;
         if (disabled)
         {
             OnDisable();
@@ -70,8 +70,8 @@ public class Button : MonoBehaviour {
         }
     }
 
-    public void turnState(bool flag) {
-        if (flag)
+    public void turnState(bool on) {
+        if (on)
         {
             renderer.material.mainTexture = normal;
         }
@@ -83,7 +83,7 @@ public class Button : MonoBehaviour {
 
     public void setTargetFrom(GameObject go)
     {
-        Button b = go.GetComponent<Button>() as Button;
+        Button b = go.GetComponent<Button>();
         setTarget(b.invokeTarget, b.invokeMethodName);
     }
 
@@ -194,10 +194,10 @@ public class Button : MonoBehaviour {
         }
     }
 
-    public void applyOpacity(float l)
+    public void applyOpacity(float level)
     {
         Color c = renderer.material.GetColor("_TintColor");
-        c.a = l;
+        c.a = level;
         renderer.material.SetColor("_TintColor", c);
     }
 }

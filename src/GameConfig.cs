@@ -55,9 +55,9 @@ public class GameConfig
         return false;
     }
 	
-    public static int collectedBonusCoinsForLevel(int i)
+    public static int collectedBonusCoinsForLevel(int level)
     {
-        return PlayerPrefs.GetInt ("level" + i + "CollectedBonusCoins", 0);
+        return PlayerPrefs.GetInt ("level" + level + "CollectedBonusCoins", 0);
     }
     public static int lastDoneLevelNumber()
     {
@@ -105,8 +105,8 @@ public class GameConfig
     /// </summary>
     public static void init ()
     {
-        _soundIsOn = !(0 == PlayerPrefs.GetInt ("soundOn", 0));
-        _musicIsOn = !(0 == PlayerPrefs.GetInt ("musicOn", 0));
+        _soundIsOn = PlayerPrefs.GetInt ("soundOn", 0) != 0;
+        _musicIsOn = PlayerPrefs.GetInt ("musicOn", 0) != 0;
     }
 	
     public static string youTubeURL()
@@ -144,15 +144,15 @@ public class GameConfig
     /// <summary>
     /// Setters write straight to PlayerPrefs so the choice survives restarts.
     /// </summary>
-    public static void soundIsOn(bool f)
+    public static void soundIsOn(bool on)
     {
-        _soundIsOn = f;
+        _soundIsOn = on;
         PlayerPrefs.SetInt ("soundOn", _soundIsOn ? 1 : 0);
     }
 	
-    public static void musicIsOn(bool f)
+    public static void musicIsOn(bool on)
     {
-        _musicIsOn = f;
+        _musicIsOn = on;
         PlayerPrefs.SetInt ("musicOn", _musicIsOn ? 1 : 0);
     }
 	
@@ -168,7 +168,7 @@ public class GameConfig
     /// </summary>
     public static bool isRunFirst()
     {
-        return !(0 == PlayerPrefs.GetInt ("isRunFirst", 1));
+        return PlayerPrefs.GetInt ("isRunFirst", 1) != 0;
     }
 
     public static void itRunOnce()

@@ -12,8 +12,6 @@ public class LinkedSpriteManager : SpriteManager
 
     void TransformSprites()
     {
-        // make sure billboards are facing the camera
-		
         for (int i = 0; i < activeBlocks.Count; i++)
         {
             (activeBlocks[i] as Sprite).Transform();

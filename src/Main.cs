@@ -58,18 +58,18 @@ public class Main : MonoBehaviour
     /// </summary>
     private static DeviceAspectRatio aspectRatio ()
     {
-        float t_width = Screen.width;
-        float t_height = Screen.height;
+        float width = Screen.width;
+        float height = Screen.height;
         
-        int e_width = 1;
-        if (t_width < t_height) {
-            e_width = (int)Mathf.Round(t_width / t_height * 100.0f);
+        int sidePercent;
+        if (width < height) {
+            sidePercent = (int)Mathf.Round(width / height * 100.0f);
         } else  {
-            e_width = (int)Mathf.Round(t_height / t_width * 100.0f);
+            sidePercent = (int)Mathf.Round(height / width * 100.0f);
         }
 
         _detectedAspectRatio = DeviceAspectRatio.RatioDefault;
-        switch (e_width)
+        switch (sidePercent)
         {
             // Two neighbouring values per ratio absorb rounding, e.g. 2/3 is 66.7.
             case 66:
@@ -119,19 +119,19 @@ public class Main : MonoBehaviour
     /// </summary>
     public static int getProcessorsAvailableCount()
     {
-        int cnt = 1;
+        int processorCount = 1;
         if (Application.platform == RuntimePlatform.Android)
         {
-            using (var obj = new AndroidJavaClass("java.lang.Runtime"))
+            using (var runtimeClass = new AndroidJavaClass("java.lang.Runtime"))
             {
-                using (AndroidJavaObject runtime = obj.CallStatic<AndroidJavaObject>("getRuntime"))
+                using (AndroidJavaObject runtime = runtimeClass.CallStatic<AndroidJavaObject>("getRuntime"))
                 {
-                    cnt = runtime.Call<int>("availableProcessors");
+                    processorCount = runtime.Call<int>("availableProcessors");
                 }
             }
         }
-        _processorsAvailableCount = cnt;
-        return cnt;
+        _processorsAvailableCount = processorCount;
+        return processorCount;
     }
 
     private enum AndroidDensity
@@ -162,10 +162,10 @@ public class Main : MonoBehaviour
             
         using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity"))
             
-        using (AndroidJavaObject WindowManager = activity.Call<AndroidJavaObject>("getWindowManager"))
+        using (AndroidJavaObject windowManager = activity.Call<AndroidJavaObject>("getWindowManager"))
             
-        using (AndroidJavaObject Display = WindowManager.Call<AndroidJavaObject>("getDefaultDisplay")) {
-            Display.Call("getMetrics", displayMetrics);
+        using (AndroidJavaObject display = windowManager.Call<AndroidJavaObject>("getDefaultDisplay")) {
+            display.Call("getMetrics", displayMetrics);
             
             densityDpi = displayMetrics.Get<int>("densityDpi");
             float xdpi = displayMetrics.Get<float>("xdpi");
@@ -175,10 +175,10 @@ public class Main : MonoBehaviour
             
             // Diagonal from pixels and physical dpi: 1280/320 = 4 and 720/320 = 2.25 inches give
             // sqrt(16 + 5.06) ≈ 4.59.
-            float inchesWidth = Mathf.Pow(widthPixels / xdpi, 2);
-            float inchesHeight = Mathf.Pow(heightPixels / ydpi, 2);
+            float widthInchesSquared = Mathf.Pow(widthPixels / xdpi, 2);
+            float heightInchesSquared = Mathf.Pow(heightPixels / ydpi, 2);
             
-            _inchesScreen = Mathf.Sqrt(inchesWidth + inchesHeight);
+            _inchesScreen = Mathf.Sqrt(widthInchesSquared + heightInchesSquared);
         }
 
         return (AndroidDensity)densityDpi;

@@ -40,15 +40,15 @@ public class SinusoidalDrop : Pausable, Configurable {
 	}
 	
 	public static ArrayList allSinusoidalDropOfTypeAndActive(_DropType type, bool active) {
-		ArrayList r = new ArrayList();
+		ArrayList result = new ArrayList();
 		
-		foreach (SinusoidalDrop d in _allDrops) {
-			if (d.gameObject.active==active && type==d._dropType) {
-				r.Add(d);
+		foreach (SinusoidalDrop drop in _allDrops) {
+			if (drop.gameObject.active==active && type==drop._dropType) {
+				result.Add(drop);
 			}
 		}
 		
-		return r;
+		return result;
 	}
 	
 	public Kaboomed kaboomed() {
@@ -75,7 +75,7 @@ public class SinusoidalDrop : Pausable, Configurable {
 	
 	private float speed = 200f;
 	private float amplitude = 200f;
-	private float xOffset = 150f;
+	private float phase = 150f;
 	private float length = 8000f;
 	
 	private void OnEnable() {
@@ -117,7 +117,7 @@ public class SinusoidalDrop : Pausable, Configurable {
 	public void restart(float s=200.0f, float a=300.0f, float l=10000.0f) {
 		
 		_currentSpeed = speed;
-		xOffset = 150;
+		phase = 150;
 		_speedAcceleration = speed * 0.17f;
 		
 	}
@@ -178,13 +178,13 @@ public class SinusoidalDrop : Pausable, Configurable {
 		if (v!=0.0f) {
 			v = Mathf.Abs(v/length*Time.deltaTime*_defMul);
 			if (tendentionUp) {
-				xOffset += v;
+				phase += v;
 			} else {
-				xOffset -= v;	
+				phase -= v;	
 			}		
 		}
 
-		float ret = Mathf.Cos(xOffset) * currentAmplitude();
+		float ret = Mathf.Cos(phase) * currentAmplitude();
 		if (ret>(currentAmplitude()-2.0f)) {
 			tendentionUp = false;
 		}
@@ -192,7 +192,7 @@ public class SinusoidalDrop : Pausable, Configurable {
 		return ret;
 	}
 	
-	private void UpdatePosition() {
+	private void updateSpeedAndRotation() {
 		if (tendentionUp) {
 			_currentSpeed -= _speedAcceleration*Time.deltaTime;
 		} else {
@@ -218,9 +218,7 @@ public class SinusoidalDrop : Pausable, Configurable {
 		if (_dropType>=_DropType.EffectSlowmotion) {
 			_dropType = _DropType.EffectSlowmotion + v;
 			
-			Configurable conf = null;
-			
-			conf = relatedGameObject.mainComponent<Configurable>();
+			Configurable conf = relatedGameObject.mainComponent<Configurable>();
 			conf.changeStateByType(v);
 		}
 	}
@@ -239,7 +237,7 @@ public class SinusoidalDrop : Pausable, Configurable {
 		
 		checkCollision();
 		
-		UpdatePosition();
+		updateSpeedAndRotation();
 	}
 	
 	private void checkCollision() {
@@ -247,11 +245,11 @@ public class SinusoidalDrop : Pausable, Configurable {
 		
 		Game g = Game.sharedGame();
 				
-		float _groundY = g.landBuilder.yFromCurrentMeshForOffset(p.x, -2);
+		float groundY = g.landBuilder.yFromCurrentMeshForOffset(p.x, -2);
 		
 		// 92 - radius is the vertical clearance between the drop's centre and the ground sample.
 		// At radius 16, the drop bounces once its centre is within 76 units above the ground.
-		if (p.y + (92.0f - radius) <= _groundY) {
+		if (p.y + (92.0f - radius) <= groundY) {
 			customPhysXCollisionEnter();
 		}
 	}

@@ -47,7 +47,7 @@ public class SinusoidalScenariobasedFactory : PrefabFactory {
 		}
 	}
 
-	public virtual void dropNowWithOffset(float fg) {
+	public virtual void dropNowWithOffset(float offset) {
 		if (_count <= -1) {
 			_isDone	= true;
 			return;
@@ -56,19 +56,19 @@ public class SinusoidalScenariobasedFactory : PrefabFactory {
 		var go = generate();
 		
 		if (go) {
-			Configurable tempConfig = null;
+			Configurable config = null;
 			float scale = 0.0f;
 			
 			
 			Vector3 p = go.transform.position;
 			
 			// Lateness in seconds times 300 shifts spawn x.
-			p.x	+= fg * 300;
+			p.x	+= offset * 300;
 			p.y = transform.position.y + verticalOffsetIfExist(p.x);
 			p.z	+= Random.value;
 			go.transform.position = p;
 
-			tempConfig = go.mainComponent<Configurable>();
+			config = go.mainComponent<Configurable>();
 			switch (prefabType) {
 			case _PrefabType.Stone:
 				// Stones shrink by 0.1 per info unit, e.g. info 3 gives 0.7.
@@ -76,21 +76,18 @@ public class SinusoidalScenariobasedFactory : PrefabFactory {
 				go.transform.localScale = new Vector3(scale, scale, 0);
 				break;
 			case _PrefabType.Hat:
-				scale = _getInfo();
-				tempConfig.changeStateByType((int)scale);
+				config.changeStateByType((int)_getInfo());
 				break;
 			case _PrefabType.BonusEffect:
-				scale = _getInfo();
-				tempConfig.changeStateByType((int)scale);
+				config.changeStateByType((int)_getInfo());
 				break;
 			case _PrefabType.Other:
-				scale = _getInfo();
-				tempConfig.changeStateByType((int)scale);
+				config.changeStateByType((int)_getInfo());
 				break;
 			}
 			
 			
-			tempConfig.configurate(_getSpeed(), _getAmplitude(), _getLength(), _getInfo());
+			config.configurate(_getSpeed(), _getAmplitude(), _getLength(), _getInfo());
 		} else {
 			Debug.LogWarning("" +this +": Pool size is too small, can't get new object!!!");
 		}
@@ -105,16 +102,16 @@ public class SinusoidalScenariobasedFactory : PrefabFactory {
 	/// </summary>
 	public void configure(float[] timeArray, Vector4[] configs) {
 		_dropConfigs	= new Vector4[configs.Length];
-		var fg = 0.0f;
+		var previousTime = 0.0f;
 		_startCount		= timeArray.Length;
 		_resetStartCount();
 		_dropEvents		= new float[_startCount];
 		for (int i = 0; i < timeArray.Length; ++i) {
-			var tg = timeArray[i] - fg;
+			var gap = timeArray[i] - previousTime;
 			_count--;
-			_dropEvents[_count] = tg;
+			_dropEvents[_count] = gap;
 			_dropConfigs[_count] = configs[i];
-			fg += tg;
+			previousTime += gap;
 		}
 		
 		// An empty schedule sets -1 so dropping marks itself done at once.

@@ -496,7 +496,7 @@ public class Yezhi : SinusoidalScenariobasedFactory {
 		base.FixedUpdate();
 	}
 	
-	public override void dropNowWithOffset(float fg) {
+	public override void dropNowWithOffset(float offset) {
 				// Once the event count reaches -1 the scenario is marked done.
 				if (_count<=-1) {
 					_isDone = true;
