@@ -15,9 +15,9 @@ public class DinamicLand : Pausable {
 	
 	private static float _lastY;
 	
-	private int _w = 999;
+	private int _vertexCount = 999;
 	
-	private Mesh __currentMesh;
+	private Mesh _currentMesh;
 	
 	/// <summary>
 	/// The phase is static and keeps advancing across rebuilds and instances, which is what makes
@@ -28,8 +28,8 @@ public class DinamicLand : Pausable {
 
 	private CustomPhysX _customPhysX;	
 
-	private delegate float Functor(float y);
-	private float _l;
+	private delegate float Functor(float phase);
+	private float _uvStep;
 	
 	private float _currentYOffset = 0.0f;
 	
@@ -57,85 +57,84 @@ public class DinamicLand : Pausable {
 		_meshFilter  = GetComponent<MeshFilter>();
 		_customPhysX = GetComponent<CustomPhysX>();
 		
-		_l = 1.0f/_w;
+		_uvStep = 1.0f/_vertexCount;
 	}
 	
-	private float functor1(float y) {
+	private float functor1(float phase) {
 		return 1.0f;
 	}
 	
-	private float functor1_2(float y) {
+	private float functor1_2(float phase) {
 		return 0.5f;
 	}
 	
-	private float functor1_3(float y) {
+	private float functor1_3(float phase) {
 		return 0.3f;
 	}
 	
-	private float functorNull(float y) {
+	private float functorNull(float phase) {
 		return 0.0f;
 	}
 	
-	private float functorMP(float y) {
-		return y + 1.0f;
+	private float functorMP(float phase) {
+		return phase + 1.0f;
 	}
 
 
 
 	private void initLand() {
-		if (__currentMesh==null) {
-			__currentMesh = _meshFilter.mesh;
+		if (_currentMesh==null) {
+			_currentMesh = _meshFilter.mesh;
 		
-			__currentMesh.Clear();
+			_currentMesh.Clear();
 		}
-		Vector3[] _vertices  = new Vector3[_w];
-		Vector3[] _normals   = new Vector3[_w];
-		Vector2[] _uvs       = new Vector2[_w];
-		int[] _tris   = new int[((_w-2))*3];
-		Color[] color = new Color[_w];
+		Vector3[] vertices  = new Vector3[_vertexCount];
+		Vector3[] normals   = new Vector3[_vertexCount];
+		Vector2[] uvs       = new Vector2[_vertexCount];
+		int[] tris   = new int[((_vertexCount-2))*3];
+		Color[] color = new Color[_vertexCount];
 		
-		int cntr = 0;
-		for(int i = 0; i < _w; i ++)
+		for(int i = 0; i < _vertexCount; i ++)
 		{
 			if (i%2 == 0) {
 				// scaleValue 100 sets the wavelength. Each vertex advances the phase by functor+1,
 				// e.g. 2 with functor1, so a full 2π period spans about 314 vertices.
 				_lastY = Mathf.Sin(previousStepValue/scaleValue) + yOffset + _currentYOffset;
-				_vertices[i] = new Vector3(-i, _lastY , transform.position.z/scaleValue);	
-				_uvs[i]   = new Vector2(i*_l, _vertices[i].y*_l);
+				vertices[i] = new Vector3(-i, _lastY , transform.position.z/scaleValue);	
+				uvs[i]   = new Vector2(i*_uvStep, vertices[i].y*_uvStep);
 			} else {
-				_vertices[i] = new Vector3(-i, -2 , transform.position.z/scaleValue);	
-				_uvs[i]   = new Vector2(i*_l, -2*_l);
+				vertices[i] = new Vector3(-i, -2 , transform.position.z/scaleValue);	
+				uvs[i]   = new Vector2(i*_uvStep, -2*_uvStep);
 			}
 			
-			_normals[i] = new Vector3(0, 0, 1);
+			normals[i] = new Vector3(0, 0, 1);
 			
 			previousStepValue += functorMP(_functor(previousStepValue));
 		}
 		
 		//FILL TRIANGLES
 		int j = 0;
-		// Triangle winding alternates with parity so all faces point the same way. There are _w-2
-		// triangles for _w vertices.
-		for (int i=0; i<(_w - 2); i++) {
+		// Triangle winding alternates with parity so all faces point the same way. There are
+		// _vertexCount-2 triangles for _vertexCount vertices.
+		for (int i=0; i<(_vertexCount - 2); i++) {
 			if (i%2==1) {
-				_tris[i*3] = i;
-				_tris[i*3+1] = i+1;
-				_tris[i*3+2] = i+2;
+				tris[i*3] = i;
+				tris[i*3+1] = i+1;
+				tris[i*3+2] = i+2;
 				
 				color[j] = Game.tintColorBegin();
 			} else {
-				_tris[i*3+2] = i;
-				_tris[i*3+1] = i+1;
-				_tris[i*3] = i+2;
+				tris[i*3+2] = i;
+				tris[i*3+1] = i+1;
+				tris[i*3] = i+2;
 				
 				color[j] = Game.tintColor();
 			}
 			j++;
 		}
 		
-		// Only _w-2 colours are filled in the loop above. The last two are set here by vertex
-		// parity.
+		// Only _vertexCount-2 colours are filled in the loop above. The last two are set here by
+		// vertex parity.
 		for (; j<color.Length; j++) {
 			if (j%2==0) {
 				color[j] = Game.tintColor();
@@ -144,14 +143,14 @@ public class DinamicLand : Pausable {
 			}
 		}
 	
-		__currentMesh.vertices = _vertices;
-		__currentMesh.normals = _normals;
-		__currentMesh.uv = _uvs;
-		__currentMesh.triangles = _tris;
-		__currentMesh.colors = color;
-		__currentMesh.RecalculateNormals();			
+		_currentMesh.vertices = vertices;
+		_currentMesh.normals = normals;
+		_currentMesh.uv = uvs;
+		_currentMesh.triangles = tris;
+		_currentMesh.colors = color;
+		_currentMesh.RecalculateNormals();			
 		
-		_meshFilter.mesh = __currentMesh;
+		_meshFilter.mesh = _currentMesh;
 		
 		// The collider is rebuilt from the new mesh by a component on the same object that handles
 		// makePolygon.

@@ -40,14 +40,14 @@ public class LandBuilder : MonoBehaviour
         _width = (int)width;
     }
 
-    public float yFromCurrentMeshForOffset(float offset, float r = 0)
+    public float yFromCurrentMeshForOffset(float offset, float fallback = 0)
     {
-        // Example: curr at x 5 and offset 2 give a = 4, so vertex 4. With width 10, a = 12.5 gives
+        // Example: curr at x 5 and offset 2 give vertexPosition = 4, so vertex 4. With width 10, 12.5 gives
         // vertex 12 - 10 = 2 in the next mesh.
-        float a = curr.transform.position.x - offset + 1;
-        int vertIndex = (int)a;
+        float vertexPosition = curr.transform.position.x - offset + 1;
+        int vertIndex = (int)vertexPosition;
         Mesh mesh = _currMesh;
-        if(a >= width)
+        if(vertexPosition >= width)
         {
             vertIndex = vertIndex - _width;
             mesh = _nextMesh;
@@ -55,7 +55,7 @@ public class LandBuilder : MonoBehaviour
 
         
 
-        // Index 0 and out-of-range indices return r unchanged.
+        // Index 0 and out-of-range indices return fallback unchanged.
         if (vertIndex > 0 && vertIndex < mesh.vertices.Length)
         {
             // Only even-indexed vertices are read. An odd index steps down to the even one before
@@ -65,12 +65,10 @@ public class LandBuilder : MonoBehaviour
                 vertIndex--;
             }
 
-            r = mesh.vertices[vertIndex].y;
-
-            return r * 50f;
+            return mesh.vertices[vertIndex].y * 50f;
         }
 
-        return r;
+        return fallback;
     }
 
     public Mesh currentMeshForOffset(float offset)

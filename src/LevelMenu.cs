@@ -82,11 +82,11 @@ public class LevelMenu : SceneBase {
     lastDoneLevelNumber = GameConfig.lastDoneLevelNumber();
     buttons = new LevelMenuButton[9];
 
-    int e = 0;
+    int buttonIndex = 0;
     for (int i = 0; i < 3; i++){
       for (int j = 0; j < 3; j++){
 
-        // Columns run x = 200, 0, -200 and rows y = 200, 0, -200, so e counts left to right, top
+        // Columns run x = 200, 0, -200 and rows y = 200, 0, -200, so buttonIndex counts left to right, top
         // to bottom in this order.
         GameObject g = (GameObject) Instantiate(
                               levelMenuButtonPrefab,
@@ -99,19 +99,19 @@ public class LevelMenu : SceneBase {
         Clickable c = g.GetComponent<Clickable>();
 
         c.invokeTarget = this;
-        c.invokeString = "levelButton"+e+"Pressed";
+        c.invokeString = "levelButton"+buttonIndex+"Pressed";
 
-        buttons[e] = g.GetComponent<LevelMenuButton>();
+        buttons[buttonIndex] = g.GetComponent<LevelMenuButton>();
 
         GameObject img = g.transform.Find("Image").gameObject;
         // A fresh material per button keeps each level's image texture from changing the shared
         // prefab material.
         Material mat = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
         mat.CopyPropertiesFromMaterial(img.renderer.material);
-        mat.mainTexture = (Texture2D) Resources.Load("Splashes/level"+(e+1)+"_image", typeof(Texture2D));
+        mat.mainTexture = (Texture2D) Resources.Load("Splashes/level"+(buttonIndex+1)+"_image", typeof(Texture2D));
         img.renderer.material = mat;
 
-        e++;
+        buttonIndex++;
       }
     }
 

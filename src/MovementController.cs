@@ -31,20 +31,20 @@ public class MovementController : Pausable {
 	/// axis; a step that would leave the band is dropped but the facing still changes.
 	/// </summary>
 	void moveLeft() {
-		float distance = Time.deltaTime * speed + gameObject.transform.position.x;
-		if (distance < screenHalfWidth && distance > -screenHalfWidth) {
+		float newX = Time.deltaTime * speed + gameObject.transform.position.x;
+		if (newX < screenHalfWidth && newX > -screenHalfWidth) {
 			_gameObjectUVAnimation.playAnimation("moving_left");
-			gameObject.transform.position = new Vector3(distance, gameObject.transform.position.y, 0.0f);
+			gameObject.transform.position = new Vector3(newX, gameObject.transform.position.y, 0.0f);
 			moved	= true;
 		}
 		currentInversion = Direction.Right;
 	}
 	
 	void moveRight() {
-		float distance = -Time.deltaTime * speed + gameObject.transform.position.x;
-		if (distance < screenHalfWidth && distance > -screenHalfWidth) {
+		float newX = -Time.deltaTime * speed + gameObject.transform.position.x;
+		if (newX < screenHalfWidth && newX > -screenHalfWidth) {
 			_gameObjectUVAnimation.playAnimation("moving_right");
-			gameObject.transform.position = new Vector3(distance, gameObject.transform.position.y, 0.0f);
+			gameObject.transform.position = new Vector3(newX, gameObject.transform.position.y, 0.0f);
 			moved	= true;
 		}
 		currentInversion = Direction.Left;
@@ -65,30 +65,30 @@ public class MovementController : Pausable {
 		gameObject.transform.rotation = Quaternion.identity;
 		
 		moved = false;
-		bool	w = false;
-		bool 	r = false;
+		bool	leftPressed = false;
+		bool 	rightPressed = false;
 		if (!xLocked) {
 			if (Input.GetKey(KeyCode.RightArrow)) {
-				r = true;
+				rightPressed = true;
 			} else if (Input.GetKey(KeyCode.LeftArrow)) {
-				w = true;
+				leftPressed = true;
 			} else {
 				foreach (Touch t in Input.touches) {
-					// A touch on the left half sets w and on the right half sets r; one on each
-					// side sets both.
+					// A touch on the left half sets leftPressed and on the right half sets
+					// rightPressed; one on each side sets both.
 					if (t.position.x/Screen.width < 0.5f) {
-						w = true;
+						leftPressed = true;
 					} else {
-						r = true;
+						rightPressed = true;
 					}
 				}
 			}
 		}
-		if (!w && r) {
+		if (!leftPressed && rightPressed) {
 			moveRight();
-		} else if (w && !r) {
+		} else if (leftPressed && !rightPressed) {
 			moveLeft();
-		} else if (w && r) {
+		} else if (leftPressed && rightPressed) {
 			moveRight();
 		}
 		

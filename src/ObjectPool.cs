@@ -39,21 +39,21 @@ public class ObjectPool
 
         string name = instance.name;
 
-        ArrayList temp = null;
+        ArrayList instances = null;
         if (!_pool.ContainsKey (name)) {
-            temp = new ArrayList ();
-            _pool.Add (name, temp);
+            instances = new ArrayList ();
+            _pool.Add (name, instances);
         } else {
-            temp = (ArrayList)_pool [name];
+            instances = (ArrayList)_pool [name];
         }
 
         while (count > 0) {
             count--;
 
-            GameObject tempInstance = (GameObject)Object.Instantiate (instance);
-            tempInstance.name = name;
-            tempInstance.active = false;
-            temp.Add (tempInstance);
+            GameObject clone = (GameObject)Object.Instantiate (instance);
+            clone.name = name;
+            clone.active = false;
+            instances.Add (clone);
         }
 
         return name;
@@ -70,11 +70,11 @@ public class ObjectPool
 
         if (_pool != null) {
             if (_pool.ContainsKey (name)) {
-                ArrayList temp = (ArrayList)_pool [name];
-                if (temp.Count > 0) {
-                    g = (GameObject)temp [0];
+                ArrayList instances = (ArrayList)_pool [name];
+                if (instances.Count > 0) {
+                    g = (GameObject)instances [0];
                     g.gameObject.SetActiveRecursively (true);
-                    temp.Remove (g);
+                    instances.Remove (g);
                 }
             }
         }
@@ -93,8 +93,8 @@ public class ObjectPool
             instance.SetActiveRecursively (false);
             if (instance.tag != "hack") {
                 // Pushing a name never registered gives a null list and throws here.
-                ArrayList temp = (ArrayList)_pool [name];
-                temp.Insert (0, instance);
+                ArrayList instances = (ArrayList)_pool [name];
+                instances.Insert (0, instance);
             } else {
                 instance.tag = "Stone";
             }

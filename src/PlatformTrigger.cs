@@ -29,9 +29,9 @@ public class PlatformTrigger : Pausable {
 						// the second 200, and so on until endFly resets the count.
 						if (drop.transform.position.y<transform.position.y) {
 							Yezhi.main.reverseFly();
-							int s = 100*Yezhi.main.stonesCrashed;
-							if (Game.sharedGame()!=null) Game.sharedGame().addScores(s);
-							drop.kaboomed().proceedBoom(true, "+"+s, true);
+							int points = 100*Yezhi.main.stonesCrashed;
+							if (Game.sharedGame()!=null) Game.sharedGame().addScores(points);
+							drop.kaboomed().proceedBoom(true, "+"+points, true);
 						}
 					}
 					// Bounces the stone upward exactly as a ground hit would, so it keeps moving

@@ -20,8 +20,8 @@ public class PoppedUp : Pausable {
 	public float normalScale = 1.0f;
 
 	private float _peakMul;
-	private float _maxPeakPlace = 1.0f;
-	private float _invertMaxPeakPercentage;
+	private float _peakTime = 1.0f;
+	private float _afterPeakTime;
 	private float _currentTime = 0.0f;
 
 	private PoppedUpState _currentState = PoppedUpState.FadeInBeforePeak;
@@ -36,10 +36,10 @@ public class PoppedUp : Pausable {
 		// The lerp factor runs from 0 to 1 over the phase, which ends at popTime*maxPeakPercentage,
 		// so the scale reaches maxScale as the phase ends.
 		_peakMul = 1.0f/(popTime * maxPeakPercentage);
-		_maxPeakPlace = popTime * maxPeakPercentage;
+		_peakTime = popTime * maxPeakPercentage;
 		// Length of the after-peak phase, e.g. popTime 1 and 0.8 gives 0.2 seconds; fadeout reuses
 		// it.
-		_invertMaxPeakPercentage = popTime - _maxPeakPlace;
+		_afterPeakTime = popTime - _peakTime;
 		_currentState = PoppedUpState.FadeInBeforePeak;
 		transform.localScale = new Vector3(startScale , startScale, 1.0f);
 	}
@@ -58,7 +58,7 @@ public class PoppedUp : Pausable {
 		_currentTime += Time.deltaTime;
 		switch (_currentState) {
 		case PoppedUpState.FadeInBeforePeak:
-			if (_currentTime < _maxPeakPlace) {
+			if (_currentTime < _peakTime) {
 				curScale = Mathf.Lerp(startScale, maxScale, _currentTime* _peakMul);
 			} else {
 				_currentState = _currentState + 1;
@@ -67,8 +67,8 @@ public class PoppedUp : Pausable {
 			}
 			break;
 		case PoppedUpState.FadeInAfterPeak:
-			if (_currentTime < _invertMaxPeakPercentage) {
-				curScale = Mathf.Lerp(maxScale, normalScale, (_currentTime * (1.0f)/_invertMaxPeakPercentage));
+			if (_currentTime < _afterPeakTime) {
+				curScale = Mathf.Lerp(maxScale, normalScale, (_currentTime/_afterPeakTime));
 			} else {
 				_currentState = _currentState + 1;
 			}
@@ -79,8 +79,8 @@ public class PoppedUp : Pausable {
 			pause();
 			break;
 		case PoppedUpState.FadeOut:
-			if (_currentTime < _invertMaxPeakPercentage) {
-				curScale = Mathf.Lerp(maxScale, 0.0f, (_currentTime * (1.0f)/_invertMaxPeakPercentage));
+			if (_currentTime < _afterPeakTime) {
+				curScale = Mathf.Lerp(maxScale, 0.0f, (_currentTime/_afterPeakTime));
 			} else {
 				// After fadeout the state moves past the enum and it pauses itself at zero scale.
 				_currentState = _currentState + 1;
@@ -89,7 +89,7 @@ public class PoppedUp : Pausable {
 			}
 			break;
 		
-		};
+		}
 
 		transform.localScale = new Vector3(curScale , curScale, 1.0f);
 	}

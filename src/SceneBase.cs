@@ -32,13 +32,13 @@ public class SceneBase : Main {
     levelLoadingBegin();
 
     if (GameConfig.isDebug()) {
-      GameObject g = (GameObject) Instantiate(
+      GameObject watermark = (GameObject) Instantiate(
           Resources.Load("Watermark"),
           loaderPos,
           Quaternion.identity
       );
 
-      g.transform.position = new Vector3(Camera.mainCamera.transform.position.x, Camera.mainCamera.transform.position.y, 2201);
+      watermark.transform.position = new Vector3(Camera.mainCamera.transform.position.x, Camera.mainCamera.transform.position.y, 2201);
     }
 
     // Delayed slightly so the camera has its final position before the loader is placed and
@@ -125,9 +125,9 @@ public class SceneBase : Main {
 
     // A multiplier of exactly 1 skips the scene-wide search.
     if (m != 1.0f) {
-      Scalable[] status = (Scalable[]) FindSceneObjectsOfType(typeof(Scalable));
+      Scalable[] scalables = (Scalable[]) FindSceneObjectsOfType(typeof(Scalable));
 
-      foreach (Scalable s in status)
+      foreach (Scalable s in scalables)
       {
         s.scaleFor(m);
       }

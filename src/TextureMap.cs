@@ -7,7 +7,7 @@ public class TextureMap : MonoBehaviour,Configurable {
 	
 	public SpriteManager manager;
 	
-	private ArrayList _result;
+	private ArrayList _regions;
 	
 	private static string NodeTextureMap="textureMap";
 	private static string NodeXOffset="xOffset";
@@ -42,18 +42,18 @@ public class TextureMap : MonoBehaviour,Configurable {
 	}
 	
 	/// <summary>
-	/// configure(sm) must have run first so that _result and manager are set.
+	/// configure(sm) must have run first so that _regions and manager are set.
 	/// </summary>
-	private void reconfigureWithTextureIndex(int v){
-		// The index wraps, so with 5 regions, v=7 selects region 2.
-		TextureMapConfig c=(TextureMapConfig)_result[v%_result.Count];
+	private void reconfigureWithTextureIndex(int index){
+		// The index wraps, so with 5 regions, index 7 selects region 2.
+		TextureMapConfig c=(TextureMapConfig)_regions[index%_regions.Count];
 		Rect result=new Rect();
 		result.x=c.x;
 		result.y=c.y;
 		result.width=c.w;
 		result.height=c.h;
 		
-		if(c.bm){
+		if(c.boundsFromMap){
 			manager.sizeX=(int)result.width;
 			manager.sizeY=(int)result.height;
 		}
@@ -61,16 +61,16 @@ public class TextureMap : MonoBehaviour,Configurable {
 		manager.reconfigureByTextureMap(result);
 	}
 	
-	public Rect configure(SpriteManager sm,int v){
-		// There is no wrapping here, so v must be below the region count.
-		TextureMapConfig c=(TextureMapConfig)_result[v];
+	public Rect configure(SpriteManager sm,int index){
+		// There is no wrapping here, so index must be below the region count.
+		TextureMapConfig c=(TextureMapConfig)_regions[index];
 		Rect result=new Rect();
 		result.x=c.x;
 		result.y=c.y;
 		result.width=c.w;
 		result.height=c.h;
 		
-		if(c.bm){
+		if(c.boundsFromMap){
 			sm.sizeX=(int)result.width;
 			sm.sizeY=(int)result.height;
 		}
@@ -80,9 +80,9 @@ public class TextureMap : MonoBehaviour,Configurable {
 	
 	public Rect configure(SpriteManager sm){
 		manager=sm;
-		_result=parse(config);
+		_regions=parse(config);
 		// Random.value can return 1.0. With 4 regions that gives 4, which is clamped to 3.
-		return configure(sm, Mathf.Min((int)(UnityEngine.Random.value*_result.Count), _result.Count-1));
+		return configure(sm, Mathf.Min((int)(UnityEngine.Random.value*_regions.Count), _regions.Count-1));
 	}
 	
 	public ArrayList parse(TextAsset config){
@@ -112,7 +112,7 @@ public class TextureMap : MonoBehaviour,Configurable {
 				c.y=yOffset;
 				c.w=width;
 				c.h=height;
-				c.bm=boundsFromMap;
+				c.boundsFromMap=boundsFromMap;
 				result.Add(c);
 			}
 		}
@@ -127,5 +127,5 @@ struct TextureMapConfig{
 	public int y;
 	public int h;
 	public int w;
-	public bool bm;
+	public bool boundsFromMap;
 }

@@ -49,7 +49,7 @@ public class TiledTextureMover : Pausable {
 		}
 	}
 	
-	private void revese() {
+	private void reverse() {
 		_internalTimer 	= timer;
 		switch (_internalDirection) {
 		case MoveDirection.Left:
@@ -74,7 +74,7 @@ public class TiledTextureMover : Pausable {
 		if (animated) {
 			_internalTimer	-= Time.deltaTime;
 			if (_internalTimer < 0) {
-				revese();
+				reverse();
 			}
 		}
 		

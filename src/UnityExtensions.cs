@@ -135,7 +135,6 @@ public static class UnityExtensions
         int hash = go.GetInstanceID ();
         if (force || !_hashTable.ContainsKey (hash)) {
             _hashTable [hash] = v;
-        } else {
         }
     }
 
