@@ -31,22 +31,21 @@ public class CameraFollowTo : MonoBehaviour {
 	
     void LateUpdate ()
     {
-        float t_deltaY = target.transform.position.y - transform.position.y;
-        float t_y = 0;
+        float deltaY = target.transform.position.y - transform.position.y;
+        float newY = 0;
 		
         if (!lockedY) {
-            t_y = transform.position.y + t_deltaY;
+            newY = transform.position.y + deltaY;
 			
             // Moves only while the new y stays inside the limits; outside them the camera stays
             // put rather than clamping to the edge.
-            if (t_y < factUpLimit - Camera.main.orthographicSize * 2 && t_y > factDownLimit + Camera.main.orthographicSize * 2)
+            if (newY < factUpLimit - Camera.main.orthographicSize * 2 && newY > factDownLimit + Camera.main.orthographicSize * 2)
             {
-                transform.position = new Vector3(transform.position.x, t_y, transform.position.z);
+                transform.position = new Vector3(transform.position.x, newY, transform.position.z);
             }
         }
         if (!lockedX) {
-            t_y = target.transform.position.x;
-            transform.position = new Vector3(t_y, transform.position.y, transform.position.z);
+            transform.position = new Vector3(target.transform.position.x, transform.position.y, transform.position.z);
         }
     }
 }

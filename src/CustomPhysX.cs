@@ -16,22 +16,22 @@ public class CustomPhysX : MonoBehaviour {
 	/// back close the land body, in world units.
 	/// </summary>
 	public void makePolygon() {
-		Vector3[] v = GetComponent<MeshFilter>().mesh.vertices;
+		Vector3[] vertices = GetComponent<MeshFilter>().mesh.vertices;
 		Polygon p = new Polygon();
-		for (int i = 0; i < v.Length; i += 2) {
-			addPoint(p, v[i]);
+		for (int i = 0; i < vertices.Length; i += 2) {
+			addPoint(p, vertices[i]);
 		}
-		for (int i = v.Length - 1; i > 0; i--) {
+		for (int i = vertices.Length - 1; i > 0; i--) {
 			if (i % 2 == 1) {
-				addPoint(p, v[i]);
+				addPoint(p, vertices[i]);
 			}
 		}
 		_polygon = p;
 	}
 	
-	private void addPoint(Polygon p, Vector3 v) {
-		Vector3 w = transform.TransformPoint(v);
-		p.Points.Add(new Vector(w.x, w.y));
+	private void addPoint(Polygon p, Vector3 vertex) {
+		Vector3 worldPoint = transform.TransformPoint(vertex);
+		p.Points.Add(new Vector(worldPoint.x, worldPoint.y));
 	}
 	
 	private void FixedUpdate() {

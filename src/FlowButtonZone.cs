@@ -22,11 +22,9 @@ public class FlowButtonZone : Button
         customControl = true;
     }
 
-    private bool checkRect(Vector2 posOriginal)
+    private bool checkRect(Vector2 pos)
     {
-        Vector2 p;
-
-        p = renderer.sharedMaterial.GetTextureOffset("_MainTex");
+        Vector2 p = renderer.sharedMaterial.GetTextureOffset("_MainTex");
         p.x += xUVPosition;
         p.y += yUVPosition;
 
@@ -43,8 +41,8 @@ public class FlowButtonZone : Button
         Vector3 vu1 = new Vector3(xu1, yu1, 100);
 		
 		// vu1 is the lower corner and vu0 the upper corner; points on the edges count as inside.
-		if(posOriginal.x < vu1.x || posOriginal.y < vu1.y
-			|| posOriginal.x > vu0.x || posOriginal.y > vu0.y) {
+		if(pos.x < vu1.x || pos.y < vu1.y
+			|| pos.x > vu0.x || pos.y > vu0.y) {
 			return false;	
 		}			
         return true;

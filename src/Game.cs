@@ -490,7 +490,6 @@ public class Game : SceneBase
 										 "to buy food for yozhik's family",
 										 "and open new level!",
 										 "How to play...|Touch left side of screen to go left|Touch right side of screen to go right|Avoid stones|Collect coins"};
-	public	Game(){}
 
     private	string _setPath ()
 	{

@@ -18,11 +18,11 @@ public class Kaboomed : Pausable {
 	}
 
 	public void boom(bool effect = true, string text = null) {
-		var tTime = Time.time;
-		if (tTime - time < 1.0f) {
+		var now = Time.time;
+		if (now - time < 1.0f) {
 			return;
 		}
-		time = tTime;
+		time = now;
 		proceedBoom(effect, text, false);
 		// The object is pushed back to the pool only when the boom was not throttled.
 		ObjectPool.sharedPool().push(gameObject);
@@ -30,28 +30,28 @@ public class Kaboomed : Pausable {
 	
 	public void proceedBoom(bool effect = true, string text = null, bool shouldCheck = true) {
 		if (shouldCheck) {
-			var tTime = Time.time;
-			if (tTime - time < 1.0f) {
+			var now = Time.time;
+			if (now - time < 1.0f) {
 				return;
 			}
-			time = tTime;
+			time = now;
 		}
 		if (effect && template != null) {
-			var t = ObjectPool.sharedPool().pop(template);
-			if (t == null) {
+			var effectObject = ObjectPool.sharedPool().pop(template);
+			if (effectObject == null) {
 				Debug.LogError("NO OBJECT!");
 				return;
 			}
-			var Ccomp = t.customFontComponent();
-			if (Ccomp != null && text != null) {
-				Ccomp.bakeStringToGameobject(text, t);
+			var font = effectObject.customFontComponent();
+			if (font != null && text != null) {
+				font.bakeStringToGameobject(text, effectObject);
 			}
 			
 			Vector3 p = gameObject.transform.position;
 			// z is forced to 100 so the effect takes one fixed depth.
 			p.z = 100;
 			
-			t.transform.position = p;		
+			effectObject.transform.position = p;		
 		}
 	}
 }

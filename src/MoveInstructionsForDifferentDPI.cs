@@ -5,15 +5,10 @@ using UnityEngine;
 public class MoveInstructionsForDifferentDPI : MonoBehaviour {
 
     /// <summary>
-    /// Each entry is "key:m,n" to translate by whole units, or "key:hide". For example,
+    /// Each entry is "key:dx,dy" to translate by whole units, or "key:hide". For example,
     /// "16x9:10,-20" moves the object 10 right and 20 down on 16x9 screens.
     /// </summary>
     public string[] moveConfigs;
-
-    public MoveInstructionsForDifferentDPI()
-    {
-
-    }
 
     void reconfigForAspectRatio()
     {
@@ -22,9 +17,9 @@ public class MoveInstructionsForDifferentDPI : MonoBehaviour {
             return;
         }
         // An aspect ratio missing from the switch leaves the object unchanged.
-        var ar = Main.detectedAspectRatio();
+        var aspectRatio = Main.detectedAspectRatio();
 
-        switch (ar)
+        switch (aspectRatio)
         {
             case Main.DeviceAspectRatio.Ratio3x2: 	reconfigForAspectRatioKey("3x2");	break;
             case Main.DeviceAspectRatio.Ratio4x3: 	reconfigForAspectRatioKey("4x3");	break;
@@ -37,7 +32,6 @@ public class MoveInstructionsForDifferentDPI : MonoBehaviour {
 
     void reconfigForAspectRatioKey(string key)
     {
-        int i=0;
         foreach (string moveConfig in moveConfigs)
         {
             string[] items = moveConfig.Split(new char[]{':'});
@@ -52,9 +46,9 @@ public class MoveInstructionsForDifferentDPI : MonoBehaviour {
                     // Scalable component.
                     if (GameConfig.resizeMultipler() == 1 || (gameObject.GetComponent<Scalable>() == null)) {
                         // int.Parse throws on a non-integer value.
-                        int m = int.Parse(values[0]);
-                        int n = int.Parse(values[1]);
-                        transform.Translate(m, n, 0);
+                        int dx = int.Parse(values[0]);
+                        int dy = int.Parse(values[1]);
+                        transform.Translate(dx, dy, 0);
                     }
                 }
                 else if (items[1] == "hide")
@@ -64,7 +58,6 @@ public class MoveInstructionsForDifferentDPI : MonoBehaviour {
                 }
                 return;
             }
-            ++i;
         }
     }
 

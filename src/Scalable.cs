@@ -35,8 +35,7 @@ public class Scalable : MonoBehaviour {
 		var y = 0.0f;
 
 		offsetValue *= mul * additionalScaleValue;
-		// Only Left and Right, both diagonals of left, and the RightTop and RightBottom pair have
-		// cases; aliases share values with them.
+		// Every value has a case, some under an alias's name; Center moves nothing.
 		switch(offsetMethod) {
 		case _OffsetMethod.Center:
 			break;

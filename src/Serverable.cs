@@ -28,8 +28,8 @@ public class Serverable : MonoBehaviour {
     void ConnectToServer()
     {
         Debug.Log("Just test2");
-        var x = Network.Connect(serverAddress, 25000);
-        if(x == NetworkConnectionError.NoError)
+        var error = Network.Connect(serverAddress, 25000);
+        if(error == NetworkConnectionError.NoError)
         {
             Debug.Log("Connection success!");
         }

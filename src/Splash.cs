@@ -9,16 +9,16 @@ public class Splash : Pausable {
 	public float translateSpeed = 10.0f;
 	
 	private float _fadeStep;
-	private float _ctd;
+	private float _timeLeft;
 	
-	private float _level;
+	private float _opacity;
 	
 	private void Start() {
 		restart();
 	}
 	
 	public void restart() {
-		_ctd = timeToDestroy;
+		_timeLeft = timeToDestroy;
 		_fadeStep = timeToDestroy/5.0f;
 	}
 	
@@ -27,29 +27,29 @@ public class Splash : Pausable {
 			return;
 		}
 		
-		_ctd -= Time.deltaTime;
+		_timeLeft -= Time.deltaTime;
 		
 		transform.Translate(0, translateSpeed*Time.deltaTime, 0);
 		
-		if (_ctd > (timeToDestroy - _fadeStep)) {
-			// _level accumulates as fadeStep*dt, so the peak alpha depends on timeToDestroy. With
+		if (_timeLeft > (timeToDestroy - _fadeStep)) {
+			// _opacity accumulates as fadeStep*dt, so the peak alpha depends on timeToDestroy. With
 			// the default 1 s it peaks near 0.04*2.5 = 0.1.
-			_level += _fadeStep*Time.deltaTime;
-			applyOpacity(_level);
-		} else if (_ctd < 0.0f) {
-			// restart() resets the countdown only. _level carries over into the next use of the
+			_opacity += _fadeStep*Time.deltaTime;
+			applyOpacity(_opacity);
+		} else if (_timeLeft < 0.0f) {
+			// restart() resets the countdown only. _opacity carries over into the next use of the
 			// pooled object.
 			ObjectPool.sharedPool().push(gameObject);
 			restart();
-		} else if (_ctd < (timeToDestroy/5.0f)) {
-			_level -= _fadeStep*Time.deltaTime;
-			applyOpacity(_level);
+		} else if (_timeLeft < (timeToDestroy/5.0f)) {
+			_opacity -= _fadeStep*Time.deltaTime;
+			applyOpacity(_opacity);
 		}
 	}
 	
-	private void applyOpacity(float l) {
+	private void applyOpacity(float opacity) {
 		Color c = renderer.material.GetColor("_TintColor");
-		c.a = l *2.5f;
+		c.a = opacity *2.5f;
 	
 		renderer.material.SetColor("_TintColor", c);
 	}

@@ -19,10 +19,10 @@ public class Vector5 : IComparable {
 	/// Compares by w only, not s; equal w gives 0.
 	/// </summary>
 	public int CompareTo(object v2) {
-		float s2 = ((Vector5)v2).w;
+		float otherW = ((Vector5)v2).w;
 
-		if(s2 == w) return 0;
-		if(s2 < w) return 1;
+		if(otherW == w) return 0;
+		if(otherW < w) return 1;
 
 		return -1;
 	}
