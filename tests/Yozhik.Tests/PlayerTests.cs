@@ -227,7 +227,7 @@ public class PlayerTests
 		return low;
 	}
 
-	// The top edge of the land piece beyond the view, the one whose mesh is built (issue 6): vertex i at x - i.
+	// The top edge of the land piece beyond the view, the one whose mesh is built: vertex i at x - i.
 	static float top(float x)
 	{
 		GameObject piece = Game.sharedGame().landBuilder.next;
