@@ -32,10 +32,9 @@ public class CameraFollowTo : MonoBehaviour {
     void LateUpdate ()
     {
         float deltaY = target.transform.position.y - transform.position.y;
-        float newY = 0;
 		
         if (!lockedY) {
-            newY = transform.position.y + deltaY;
+            float newY = transform.position.y + deltaY;
 			
             // Moves only while the new y stays inside the limits; outside them the camera stays
             // put rather than clamping to the edge.

@@ -42,8 +42,8 @@ public class LandBuilder : MonoBehaviour
 
     public float yFromCurrentMeshForOffset(float offset, float fallback = 0)
     {
-        // Example: curr at x 5 and offset 2 give vertexPosition = 4, so vertex 4. With width 10, 12.5 gives
-        // vertex 12 - 10 = 2 in the next mesh.
+        // Example: curr at x 5 and offset 2 give vertexPosition = 4, so vertex 4. With width 10,
+        // 12.5 gives vertex 12 - 10 = 2 in the next mesh.
         float vertexPosition = curr.transform.position.x - offset + 1;
         int vertIndex = (int)vertexPosition;
         Mesh mesh = _currMesh;
